@@ -212,7 +212,7 @@ public partial class Game : MonoBehaviour
             }
         }
     }
-    public virtual System.Collections.IEnumerator FlashPiece(GameObject Obj)
+    public virtual System.Collections.IEnumerator PulsePiece(GameObject Obj)
     {
         Renderer[] Renderers = Obj.GetComponentsInChildren<Renderer>();
         // Two slots per renderer. Both slots hold the same material, which Renderer.material

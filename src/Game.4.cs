@@ -345,6 +345,7 @@ public partial class Game : MonoBehaviour
 			CrewLoadingWheel.SetActive(false);
 			ChangeNotInCrewCategory(0);
 			CrewSearchInput.text=string.Empty;
+			StartCoroutine(new aq(this).GetEnumerator());
 		}
 		else
 		{
@@ -676,6 +677,11 @@ public partial class Game : MonoBehaviour
 	}
 	public virtual IEnumerator CrewCreate()
 	{
+		CrewName=CrewCreateName.text;
+		CrewTag=CrewCreateTag.text;
+		CrewMotto=CrewCreateMotto.text;
+		CrewIcon=CrewCreateIconIndex;
+		CrewPublic=CrewCreatePrivacy.isOn?0:1;
 		// '~' and ';' are the separators ParseUnfilled and ParseYourCrew split on. They are
 		// removed before sending, and before hashing as well.
 		CrewName=CrewName.Replace("~","");
@@ -1001,154 +1007,4 @@ public partial class Game : MonoBehaviour
 	}
 	
 	
-	//chat
-	public virtual IEnumerator CheckChat()
-	{
-		if(CrewDebug){print("CheckChat()");}
-		if(TimeSinceLastCrewChat>=30)
-			LastCrewChatUpdate=9999;
-		// LastCrewChatUpdate is 0 until the first successful fetch, so the first call always goes
-		// to the server. Otherwise the cached chat is shown without a request.
-		if(LocalClock.CurrentTime-LastCrewChatUpdate<LocalClock.TimeOffset && LastCrewChatUpdate!=0)
-		{
-			CrewLoadingWheel.SetActive(false);
-			CrewDataVersion=9999;
-			yield return null;
-			CrewDataVersion=0;
-			CrewChatMenu.SetActive(true);
-			UpdateDisplayedChat();
-			CrewDataVersion=9999;
-			CrewDataVersion=0;
-			yield break;
-		}
-		CrewLoadingWheel.SetActive(true);
-		
-		WWWForm Form=new WWWForm();
-		Form.AddField("DeviceID",Menus.DeviceID);
-		Form.AddField("CrewID",Saver.GetInt("CrewID"));
-		// Sends the last message ID the client knows about.
-		Form.AddField("LastKnownID",CrewChatLastMessageID);
-		string scra=Menus.Hash(Settings.DeviceID+"<CREW_CHAT_SALT_1>"+Saver.GetInt("CrewID")+"<CREW_CHAT_SALT_2>"+CrewChatLastMessageID);
-		Form.AddField("scra",scra);
-		WWW Call=new WWW("https://game-server.example/System/"+App.SystemName+"/CrewCheckChat.php",Form);
-		yield return Call;
-		if(String.IsNullOrEmpty(Call.error))
-		{
-			print("Update Call.text: "+Call.text);
-			LastCrewChatUpdate=LocalClock.CurrentTime;
-			if(Call.text=="-1")
-			{
-				Menu.Popup("No one in your clan has logged on to Clan Quest in the last 30 days.");
-			}
-			else if(Call.text=="0")
-			{
-				// On "0", the first element of CrewChatMessages is dropped and the rest are shown.
-				CrewChat[] RealMessages=new CrewChat[CrewChatMessages.Length-1];
-				for(int i=1;i<CrewChatMessages.Length;i++)
-				{
-					RealMessages[i-1]=CrewChatMessages[i];
-				}
-				CrewChatMessages=RealMessages;
-				UpdateDisplayedChat();
-				// Each player has two toggles. The even one shows only for the player whose ID
-				// matches DNDPlayerID, and the odd one always shows.
-				for(int i=0;i<CrewChatPlayers.Length;i++)
-				{
-					if(CrewChatPlayers[i].ID==PlayerPrefs.GetInt ("DNDPlayerID"))
-						CrewChatToggles[i*2].SetActive(true);
-					else
-						CrewChatToggles[i*2].SetActive(false);
-					CrewChatToggles[i*2+1].SetActive(true);
-				}
-				CrewDataVersion=9999;
-				CrewChatMenu.SetActive(true);
-				StartCoroutine(ChatRefresh());
-				CrewDataVersion=0;
-			}
-			else
-			{
-				RandomPrompt.text=Loc.L(Settings.ChatPrompts[UnityEngine.Random.Range(0,Settings.ChatPrompts.Length)])+"...";
-				if(ParseCrewChat(Call.text))
-				{
-					UpdateDisplayedChat();
-					for(int i=0;i<CrewChatPlayers.Length;i++)
-					{
-						if(CrewChatPlayers[i].ID==PlayerPrefs.GetInt ("DNDPlayerID"))
-							CrewChatToggles[i*2].SetActive(true);
-						else
-							CrewChatToggles[i*2].SetActive(false);
-						CrewChatToggles[i*2+1].SetActive(true);
-					}
-					CrewDataVersion=9999;
-					CrewChatMenu.SetActive(true);
-					StartCoroutine(ChatRefresh());
-					CrewDataVersion=0;
-				}
-				else
-				{
-					CrewConnectionError();
-				}
-			}
-		}
-		else
-		{
-			CrewConnectionError();
-		}
-	}
-	public virtual IEnumerator ChatRefresh()
-	{
-		yield return null;
-		while(true)
-		{
-			// Every 30 seconds this forces another chat fetch.
-			yield return new WaitForSeconds(30);
-			LastCrewChatUpdate=9999;
-			StartCoroutine(CheckChat());
-		}
-	}
-	
-	public virtual IEnumerator CrewSendMessage()
-	{
-		CrewLoadingWheel.SetActive(true);
-		
-		WWWForm Form=new WWWForm();
-		Form.AddField("DeviceID",Menus.DeviceID);
-		Form.AddField("CrewID",Saver.GetInt("CrewID"));
-		Form.AddField("Message",CrewChatMessage);
-		string scra=Menus.Hash(Settings.DeviceID+"<CREW_SEND_SALT>"+Saver.GetInt("CrewID")+CrewChatMessage);
-		Form.AddField("scra",scra);
-		// Disabled for the duration of the request, and re-enabled afterwards on every path.
-		CrewChatSendButton.interactable=false;
-		WWW Call=new WWW("https://game-server.example/System/"+App.SystemName+"/CrewSendChat.php",Form);
-		yield return Call;
-		if(String.IsNullOrEmpty(Call.error))
-		{
-			if(CrewDebug){print(Call.text);}
-			// The pending message is cleared on any server reply, including "-1".
-			CrewChatMessage="";
-			TimeSinceLastCrewChat=0;
-			
-			if(Call.text=="-1")
-			{
-			}
-			else if(Call.text=="1")
-			{
-				// On success, the input is cleared and the chat is reloaded from the server.
-				CrewChatInput.text="";
-				LastCrewChatUpdate=9999;
-				StartCoroutine(CheckChat());
-			}
-			else
-			{
-				CrewLoadingWheel.SetActive(false);
-			}
-		}
-		else
-		{
-			CrewLoadingWheel.SetActive(false);
-			// A connection error leaves the clan screen for the news page.
-			ChangePage("NewsMenu");
-		}
-		CrewChatSendButton.interactable=true;
-	}
 }

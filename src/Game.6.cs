@@ -617,33 +617,4 @@ public partial class Game : MonoBehaviour
 			}
 		}
 	}
-
-	[System.Serializable]
-	internal sealed partial class GetCachedTrackReportRoutine : Boo.Lang.GenericGenerator<object> {
-		internal Game self_;
-		public GetCachedTrackReportRoutine(Game self_) {
-			this.self_ = self_;
-		}
-		public override System.Collections.Generic.IEnumerator<object> GetEnumerator() {
-			return new Game.GetCachedTrackReportRoutine.Enumerator(self_);
-		}
-		[System.Serializable]
-		internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
-			internal int index;
-			internal int difficulty;
-			internal float factor;
-			internal int npcIndex;
-			internal int[] npcScales;
-			internal int[] npcSetups;
-			internal int[] npcTimes;
-			internal bool first;
-			internal int recordIndex;
-			internal float[] recordTimes;
-			internal string[] npcNames;
-			internal Game self_;
-			public Enumerator(Game self_) {
-				this.self_ = self_;
-			}
-		}
-	}
 }

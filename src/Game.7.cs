@@ -11,7 +11,32 @@ using UnityScript.Lang;
 public partial class Game : MonoBehaviour
 {
 	internal sealed partial class q : GenericGenerator<object> {
+		internal Game ja;
+		public q(Game self_)
+		{
+			ja = self_;
+		}
+		public override IEnumerator<object> GetEnumerator()
+		{
+			return new s(ja);
+		}
 		internal sealed partial class s : GenericGeneratorEnumerator<object>, IEnumerator {
+			internal int jb;
+			internal int jc;
+			internal float jd;
+			internal int je;
+			internal int[] jf;
+			internal int[] jg;
+			internal int[] jh;
+			internal bool ji;
+			internal int jj;
+			internal float[] jk;
+			internal string[] jl;
+			internal Game jm;
+			public s(Game self_)
+			{
+				jm = self_;
+			}
 			public override bool MoveNext()
 			{
 				if (_state == 1)
@@ -259,7 +284,7 @@ public partial class Game : MonoBehaviour
 							}
 							jm.CrewReport(jm.GameOverWeeklyEarned, jm.GameOverCareerEarned, jj);
 							jm.AddWeekly(jm.GameOverWeeklyEarned);
-							jm.AddCareer(jm.GameOverWeeklyEarned);
+							jm.AddCareer(jm.GameOverCareerEarned);
 							je = 0;
 							// Snapshot of the board, taken before it is rewritten in place, so the
 							// shift below reads the old order.
@@ -874,32 +899,6 @@ public partial class Game : MonoBehaviour
 				}
 				YieldDefault(1);
 				return false;
-			}
-		}
-	}
-	
-	[Serializable]
-	internal sealed partial class at : GenericGenerator<WWW> {
-		internal Game me;
-		public at(Game self_)
-		{
-			me = self_;
-		}
-
-		public override IEnumerator<WWW> GetEnumerator()
-		{
-			return new au(me);
-		}
-
-		[Serializable]
-		internal sealed partial class au : GenericGeneratorEnumerator<WWW>, IEnumerator {
-			internal string mf;
-			internal WWWForm mg;
-			internal WWW mh;
-			internal Game mi;
-			public au(Game self_)
-			{
-				mi = self_;
 			}
 		}
 	}

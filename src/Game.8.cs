@@ -253,45 +253,6 @@ public partial class Game : MonoBehaviour
         else CrewConnectionError();
     }
 
-    IEnumerator CrewKick (int Index)
-    {
-        if (CrewDebug) print ("KickCrew: " + Index);
-        
-        var Form = new WWWForm();
-        Form.AddField( "DeviceID", Settings.DeviceID );
-        
-        Form.AddField( "CrewID", Saver.GetInt ("CrewID") );
-        Form.AddField( "KickNum", YourCrew.Members[Index].ID );
-        // The member ID is added to 3002 as a number before it joins the string. Example: ID 7
-        // contributes "3009". Changing the salts, the nesting or the order changes the signature.
-        var scra = Menus.Hash (Menus.Hash (Settings.DeviceID + "SALT_PLACEHOLDER_2" + Saver.GetInt ("CrewID")) + "SALT_PLACEHOLDER_3" + Menus.Hash ("SALT_PLACEHOLDER_4" + (YourCrew.Members[Index].ID + 3002)));
-        Form.AddField( "scra", scra );
-
-        var WWW = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewKick.php", Form);
-        yield return WWW;
-        
-        if (string.IsNullOrEmpty( WWW.error ))
-        {
-            if (CrewDebug) print (WWW.text);
-            if (WWW.text == "-1") //You aren't the lord
-            {
-                Menu.Popup ("You are not the lord of this clan.");
-            }
-            else if (WWW.text == "-2") //Can't find a player belonging to your crew with that name
-            {
-                Menu.Popup ("Could not find player with that name in your clan.");
-            }
-            else if (ParseYourCrew (WWW.text))
-            {
-                InCrew();
-            }
-            else CrewFormatError ("6");
-        }
-        else CrewConnectionError();
-        // Runs after every outcome, so the kick menu closes even on errors.
-        CrewKickMenu.SetActive(false);
-    }
-
     IEnumerator CheckChat ()
     {
         CrewBoardsMenu.SetActive(false);

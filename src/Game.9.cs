@@ -127,7 +127,7 @@ public partial class Game : MonoBehaviour
 						// sending anything.
 						if (rd.CrewChatInput.text == string.Empty || rd.CrewChatInput.text == " ")
 							return false;
-						rd.StartCoroutine(rd.CrewSendMessage());
+						rd.StartCoroutine(rd.SendMessage());
 					}
 					else if (rc == "CrewMottoSubmit")
 						rd.StartCoroutine(rd.CrewMottoSubmitExecute());
@@ -224,13 +224,13 @@ public partial class Game : MonoBehaviour
 					else if (rc == "PlayRandom")
 					{
 						rd.Skipping = false;
-						rd.StartCoroutine(rd.FakeFindMatch("0"));
+						rd.StartCoroutine(rd.GetTrackReport("0"));
 						rd.TrackFromCode = false;
 					}
 					else if (rc == "PlayCode")
 					{
 						rd.Skipping = false;
-						rd.StartCoroutine(rd.FakeFindMatch(rd.PlayCodeInput.text));
+						rd.StartCoroutine(rd.GetTrackReport(rd.PlayCodeInput.text));
 						rd.TrackFromCode = true;
 					}
 				}
@@ -277,7 +277,7 @@ public partial class Game : MonoBehaviour
 					else if (rc == "GameOverNext")
 					{
 						rd.Skipping = false;
-						rd.StartCoroutine(rd.FakeFindMatch("0"));
+						rd.StartCoroutine(rd.GetTrackReport("0"));
 					}
 					else if (rc == "GameOverBack")
 					{
@@ -420,7 +420,7 @@ public partial class Game : MonoBehaviour
 									"You will no longer be able to edit the track once it has been uploaded");
 							}
 							else
-								rd.StartCoroutine(rd.ReportTrack());
+								rd.StartCoroutine(rd.UploadTrack());
 						}
 						else
 							Menu.Popup(Loc.L("You must play and beat your track in order to upload"));
@@ -458,7 +458,7 @@ public partial class Game : MonoBehaviour
 							}
 					}
 					else if (rc == "TrackObject")
-						rd.StartCoroutine(rd.ShowTrackObjects(rd.LastObjectsTab));
+						rd.StartCoroutine(rd.ShowTrackObjectsTab(rd.LastObjectsTab));
 					else if (rc == "TrackObjectsBack")
 						rd.TrackObjectsMenu.SetActive(false);
 					else if (rc == "TrackBack")
@@ -483,7 +483,7 @@ public partial class Game : MonoBehaviour
 						rd.ShowSlotsInfo();
 					}
 					else if (Menu.Begins("TrackObjectsTab"))
-						rd.StartCoroutine(rd.ShowTrackObjects(Menu.Trim()));
+						rd.StartCoroutine(rd.ShowTrackObjectsTab(Menu.Trim()));
 				}
 				else if (Menu.Begins("Draw"))
 				{
@@ -627,7 +627,7 @@ public partial class Game : MonoBehaviour
 						else
 						{
 							rd.Skipping = true;
-							rd.StartCoroutine(rd.FakeFindMatch("0"));
+							rd.StartCoroutine(rd.GetTrackReport("0"));
 						}
 					}
 					else if (rc == "PauseQuit")

@@ -8,6 +8,21 @@ public partial class Game : MonoBehaviour
 {
 	internal sealed partial class bn : Boo.Lang.GenericGenerator<WWW>
 	{
+		internal int boardIndex;
+
+		internal Game game;
+
+		public bn(int List, Game self_)
+		{
+			boardIndex = List;
+			game = self_;
+		}
+
+		public override IEnumerator<WWW> GetEnumerator()
+		{
+			return new bo(boardIndex, game);
+		}
+
 		[Serializable]
 		internal sealed class bo : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
 		{

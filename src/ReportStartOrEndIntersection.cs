@@ -31,8 +31,8 @@ public class ReportStartOrEndIntersection : MonoBehaviour {
             Gam.AddBuildTrackWarningObjects(this.gameObject);
                 } else if(!Menus.GameEnded && (this.gameObject.layer == 13 && collider.gameObject.layer == 8)) {
             // GameEnded is checked first so a layer 8 object touching a layer 13 zone starts
-            // GameOver only once.
-            StartCoroutine (Gam.GameOver ());
+            // FinishCourse only once.
+            StartCoroutine (Gam.FinishCourse ());
         }
     }
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// The callback that a button listener hands its index to.
+/// </summary>
+public static class CompilerGenerated
+{
+	public delegate void gr(int Index);
+}
