@@ -96,6 +96,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.Owner = this;
 			Components.Add(c);
+			Runtime.Track(c);
 			Runtime.Awaken(this);
 			return c;
 		}

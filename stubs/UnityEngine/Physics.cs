@@ -105,19 +105,15 @@ namespace UnityEngine
 		static List<Collider> Colliders()
 		{
 			List<Collider> list = new List<Collider>();
-			foreach (GameObject go in Runtime.Objects)
-				if (!go.Destroyed && go.activeInHierarchy)
-					foreach (Component c in go.Components)
-						if (c is Collider collider && collider.Live) list.Add(collider);
+			foreach (Component c in Runtime.Bodies)
+				if (c is Collider collider && collider.Live) list.Add(collider);
 			return list;
 		}
 
 		internal static void Step(float dt)
 		{
-			foreach (GameObject go in Runtime.Objects.ToArray())
-				if (!go.Destroyed && go.activeInHierarchy)
-					foreach (Component c in go.Components)
-						if (c is Rigidbody body && !body.isKinematic && !body.Destroyed) body.Integrate(dt);
+			foreach (Component c in Runtime.Bodies.ToArray())
+				if (c is Rigidbody body && !body.isKinematic && !body.Destroyed && body.gameObject.activeInHierarchy) body.Integrate(dt);
 			List<Collider> colliders = Colliders();
 			Vector3[] min = new Vector3[colliders.Count];
 			Vector3[] max = new Vector3[colliders.Count];

@@ -43,7 +43,11 @@ namespace UnityEngine
 		internal static readonly List<string> Errors = new List<string>();
 		static readonly List<Object> Doomed = new List<Object>();
 		static readonly List<Coroutine> Coroutines = new List<Coroutine>();
-		static readonly Dictionary<string, MethodInfo[]> Methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> Methods = new Dictionary<(Type, string), MethodInfo[]>();
+		static readonly string[] Lifecycle = { "Start", "FixedUpdate", "Update", "LateUpdate" };
+		// The behaviours with a lifecycle method, and the colliders and rigidbodies, as the loop visits them.
+		internal static readonly List<MonoBehaviour> Scripts = new List<MonoBehaviour>();
+		internal static readonly List<Component> Bodies = new List<Component>();
 		static float Accumulator;
 		static int FixedSteps;
 
@@ -52,10 +56,24 @@ namespace UnityEngine
 			Objects.Add(go);
 		}
 
+		internal static void Track(Component c)
+		{
+			if (c is Collider || c is Rigidbody) Bodies.Add(c);
+			if (c is MonoBehaviour b)
+				foreach (string name in Lifecycle)
+					if (Find(b.GetType(), name, null, false) != null)
+					{
+						Scripts.Add(b);
+						return;
+					}
+		}
+
 		internal static void Reset()
 		{
 			foreach (GameObject go in Objects) Kill(go);
 			Objects.Clear();
+			Scripts.Clear();
+			Bodies.Clear();
 			Doomed.Clear();
 			Coroutines.Clear();
 			Errors.Clear();
@@ -88,7 +106,7 @@ namespace UnityEngine
 
 		static MethodInfo Find(Type type, string name, object value, bool withValue)
 		{
-			string key = type.FullName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo[] found;
 			if (!Methods.TryGetValue(key, out found))
 			{
@@ -214,10 +232,8 @@ namespace UnityEngine
 		static List<MonoBehaviour> Behaviours()
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			foreach (GameObject go in Objects.ToArray())
-				if (!go.Destroyed && go.activeInHierarchy)
-					foreach (Component c in go.Components)
-						if (c is MonoBehaviour b && b.enabled && b.Awoken && !b.Destroyed) list.Add(b);
+			foreach (MonoBehaviour b in Scripts)
+				if (b.enabled && b.Awoken && !b.Destroyed && b.gameObject.activeInHierarchy) list.Add(b);
 			return list;
 		}
 
@@ -249,7 +265,12 @@ namespace UnityEngine
 			Resume(Phase.EndOfFrame);
 			Input.EndFrame();
 			foreach (Object o in Doomed.ToArray()) Remove(o);
-			if (Doomed.Count > 0) Objects.RemoveAll(x => x.Destroyed);
+			if (Doomed.Count > 0)
+			{
+				Objects.RemoveAll(x => x.Destroyed);
+				Scripts.RemoveAll(x => x.Destroyed);
+				Bodies.RemoveAll(x => x.Destroyed);
+			}
 			Doomed.Clear();
 		}
 
@@ -326,6 +347,7 @@ namespace UnityEngine
 				Component d = (Component)Activator.CreateInstance(c.GetType(), true);
 				d.Owner = copy;
 				copy.Components.Add(d);
+				Track(d);
 				map[c] = d;
 			}
 			foreach (Transform child in source.transform.Children)
@@ -342,7 +364,7 @@ namespace UnityEngine
 			for (Type t = source.GetType(); t != null && t != stop && t != typeof(Object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && t.Assembly != typeof(Object).Assembly) continue;
 					f.SetValue(copy, CopyValue(f.GetValue(source), map));
 				}
