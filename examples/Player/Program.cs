@@ -22,6 +22,7 @@ public static class Program
 			commands.Add("quit");
 		}) { IsBackground = true }.Start();
 		Scene.Load();
+		Frame();
 		while (true)
 		{
 			string command;

@@ -46,6 +46,10 @@ public static class Scene
 			f.SetValue(Game, array);
 		}
 		Host.Fill(Game);
+		// A scene holds nothing that the player drags or has selected.
+		Game.DraggingObject = null;
+		Game.FlashingHolder = null;
+		Game.FlashingMeshes = null;
 		Host.Fill(Menus);
 		Host.Fill(Draw);
 		Wire(Game);

@@ -83,3 +83,44 @@ public class Device
 		Game.AddCurrency(amount - Saver.GetInt("Currency"));
 	}
 }
+
+// Touches on the course, in world positions that the game camera turns into screen points.
+public static class Finger
+{
+	public static Vector2 On(float x, float y)
+	{
+		return Device.Game.GetComponent<Camera>().WorldToScreenPoint(new Vector3(x, y, 0));
+	}
+
+	public static void Tap(Vector2 at)
+	{
+		Device.Touch(TouchPhase.Began, at);
+		Device.Touch(TouchPhase.Ended, at);
+	}
+
+	// A drag picks the selected piece up once the finger has moved a few pixels, and keeps the
+	// piece's offset from the finger.
+	public static void Drag(Vector2 from, Vector2 to)
+	{
+		Vector2 nudge = new Vector2(6, 0);
+		Device.Touch(TouchPhase.Began, from);
+		Device.Touch(TouchPhase.Moved, from + nudge);
+		Device.Touch(TouchPhase.Moved, to + nudge);
+		Device.Touch(TouchPhase.Ended, to + nudge);
+		Scene.Run(0.1f);
+	}
+
+	// A new piece is held from the start: it follows the finger.
+	public static void Hold(Vector2 to)
+	{
+		Device.Touch(TouchPhase.Began, On(0, 0));
+		Device.Touch(TouchPhase.Moved, to);
+		Device.Touch(TouchPhase.Ended, to);
+		Scene.Run(0.1f);
+	}
+
+	public static bool Near(Vector3 a, Vector3 b)
+	{
+		return Vector3.Distance(a, b) < 1e-4f;
+	}
+}
