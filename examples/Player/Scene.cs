@@ -149,11 +149,13 @@ public static class Scene
 	}
 
 	// A live button with listeners is tapped; any other name is delivered through Menus as a scene
-	// button. A button that is not interactable takes no press.
+	// button. A button that is not interactable, or that stands in a hidden menu, takes no press.
 	public static string Press(string name, int index = 0)
 	{
 		List<Button> buttons = Host.Components<Button>(name);
 		if (buttons.Count > index && !buttons[index].interactable) return name + " is not interactable";
+		GameObject menu = buttons.Count > index ? MenuOf(buttons[index].gameObject, AllMenus()) : MenuNamed(name, AllMenus());
+		if (menu != null && !menu.activeInHierarchy) return name + " is in the hidden " + menu.name;
 		if (buttons.Count > index && Host.Click(buttons[index])) return null;
 		Menus.ButtonPressed(name);
 		return null;
@@ -196,18 +198,29 @@ public static class Scene
 			if (Host.Parent(t) == null) break;
 			t = Host.Parent(t);
 		}
+		return MenuNamed(t.name, menus);
+	}
+
+	static GameObject MenuNamed(string name, List<GameObject> menus)
+	{
 		GameObject best = null;
 		foreach (GameObject menu in menus)
-			if (t.name.StartsWith(Prefix(menu)) && (best == null || Prefix(menu).Length > Prefix(best).Length)) best = menu;
+			if (name.StartsWith(Prefix(menu)) && (best == null || Prefix(menu).Length > Prefix(best).Length)) best = menu;
 		return best;
+	}
+
+	static List<GameObject> AllMenus()
+	{
+		List<GameObject> menus = new List<GameObject>();
+		foreach (GameObject go in Host.Objects)
+			if (IsMenu(go)) menus.Add(go);
+		return menus;
 	}
 
 	// The active menus and the texts that they show.
 	public static string Show()
 	{
-		List<GameObject> menus = new List<GameObject>();
-		foreach (GameObject go in Host.Objects)
-			if (IsMenu(go)) menus.Add(go);
+		List<GameObject> menus = AllMenus();
 		StringBuilder s = new StringBuilder();
 		foreach (GameObject menu in menus)
 		{

@@ -78,6 +78,24 @@ public class Device
 		Scene.Run(0.05f);
 	}
 
+	// Uploads a course through the game's own slot screen, as a player who has beaten it; returns
+	// the share code that the server gave.
+	public static string Upload(string course)
+	{
+		Ready();
+		Saver.Set("TrackData0", course);
+		Saver.Set("TrackName0", "Drop");
+		Saver.Set("TrackCleared0", true);
+		Saver.Set("TrackNamed0", true);
+		Saver.Set("SeenUploadWarning", true);
+		Press("MainBuild");
+		Press("BuildTrack");
+		Press("SlotsSlot0");
+		Press("SlotsInfoUpload");
+		Until(() => Saver.Get("TrackCode0") != string.Empty);
+		return Saver.Get("TrackCode0");
+	}
+
 	public static void Currency(int amount)
 	{
 		Game.AddCurrency(amount - Saver.GetInt("Currency"));
