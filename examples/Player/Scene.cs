@@ -21,7 +21,7 @@ public static class Scene
 	const int Sets = 4;
 	// Eight characters, so that the video characters 4 and 7 exist.
 	const int Characters = 8;
-	static readonly string[] CharacterArrays = { "CharacterButtonIcons", "CharacterCostBoxes", "CharacterCostDiamondIcons", "CharacterCostVideoIcons", "CharacterPrefabs", "CharacterButtons", "CharacterCostValues" };
+	static readonly string[] CharacterArrays = { "CharacterButtonIcons", "CharacterCostBoxes", "CharacterCostDiamondIcons", "CharacterCostVideoIcons", "CharacterPrefabs", "CharacterCostValues" };
 
 	public static void Load()
 	{
@@ -35,16 +35,13 @@ public static class Scene
 		Draw = Root.AddComponent<NDraw>();
 		Game = Root.AddComponent<Game>();
 		BuildParts();
-		Game.CrewSearchInput = (InputField)Host.Placeholder(typeof(InputField), "CrewJoinSearchInput");
 		Game.SlotsInfoName = (InputField)Host.Placeholder(typeof(InputField), "SlotsInfoName");
 		Game.TrackReportInput = Game.SlotsInfoName;
-		foreach (string name in CharacterArrays)
-		{
-			FieldInfo f = typeof(Game).GetField(name);
-			Array array = Array.CreateInstance(f.FieldType.GetElementType(), Characters);
-			for (int i = 0; i < Characters; i++) array.SetValue(Host.Placeholder(f.FieldType.GetElementType(), name + i), i);
-			f.SetValue(Game, array);
-		}
+		foreach (KeyValuePair<string, string> pair in SceneNames)
+			typeof(Game).GetField(pair.Key).SetValue(Game, Host.Placeholder(typeof(Game).GetField(pair.Key).FieldType, pair.Value));
+		foreach (string name in CharacterArrays) Array(name, name, Characters);
+		Array("CharacterButtons", "CharacterButton", Characters);
+		foreach (KeyValuePair<string, string> pair in SceneArrayNames) Array(pair.Key, pair.Value, Host.PlaceholdersPerArray);
 		Host.Fill(Game);
 		// A scene holds nothing that the player drags or has selected.
 		Game.DraggingObject = null;
@@ -60,6 +57,28 @@ public static class Scene
 		Draw.DrawSpace.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		Draw.DrawSpace.rectTransform.sizeDelta = new Vector2(400, 400);
 		Root.SetActive(true);
+	}
+
+	// The scene objects that the fields point at, where the buttons deliver another name than the
+	// field's: the names that the scripts' button handlers and input checks expect.
+	static readonly Dictionary<string, string> SceneNames = new Dictionary<string, string>
+	{
+		{ "CrewSearchInput", "CrewJoinSearchInput" }, { "CrewSearchButton", "CrewJoinSearchButton" },
+		{ "CrewSearchCancelButton", "CrewJoinSearchCancel" }, { "CrewMineKickButton", "CrewMineKick" },
+		{ "CrewMineMottoButton", "CrewMineMotto" }, { "CharacterUnlockButton", "CharacterUnlock" },
+		{ "IntroReportButton", "IntroReport" }, { "TrackDelete", "TrackFlashingDelete" },
+	};
+	static readonly Dictionary<string, string> SceneArrayNames = new Dictionary<string, string>
+	{
+		{ "CrewOutTabs", "CrewOutTab" }, { "CrewInTabs", "CrewInTab" }, { "TrackObjectsTabs", "TrackObjectsTab" },
+	};
+
+	static void Array(string field, string name, int length)
+	{
+		FieldInfo f = typeof(Game).GetField(field);
+		Array array = System.Array.CreateInstance(f.FieldType.GetElementType(), length);
+		for (int i = 0; i < length; i++) array.SetValue(Host.Placeholder(f.FieldType.GetElementType(), name + i), i);
+		f.SetValue(Game, array);
 	}
 
 	static GameObject Part(string name, Transform parent, int layer)
@@ -153,6 +172,7 @@ public static class Scene
 	public static string Press(string name, int index = 0)
 	{
 		List<Button> buttons = Host.Components<Button>(name);
+		if (buttons.Count > index && !buttons[index].gameObject.activeInHierarchy) return name + " is hidden";
 		if (buttons.Count > index && !buttons[index].interactable) return name + " is not interactable";
 		GameObject menu = buttons.Count > index ? MenuOf(buttons[index].gameObject, AllMenus()) : MenuNamed(name, AllMenus());
 		if (menu != null && !menu.activeInHierarchy) return name + " is in the hidden " + menu.name;

@@ -161,7 +161,10 @@ namespace GameServer
 					string device;
 					if (!form.TryGetValue("DeviceID", out device))
 						device = "-";
-					Console.WriteLine(script + " DeviceID=" + device + (status == 200 ? "" : " status=" + S(status)) + " reply=" + reply);
+					StringBuilder fields = new StringBuilder();
+					foreach (KeyValuePair<string, string> field in form)
+						if (field.Key != "DeviceID" && field.Key != "scra") fields.Append(" " + field.Key + "=" + field.Value);
+					Console.WriteLine(script + " DeviceID=" + device + fields + (status == 200 ? "" : " status=" + S(status)) + " reply=" + reply);
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(reply);
 				context.Response.StatusCode = status;

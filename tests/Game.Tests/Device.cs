@@ -41,6 +41,8 @@ public class Device
 	public Device Start()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA", Data);
+		// A start is a new process, in which NDraw reads its palette anew.
+		NDraw.kColors = null;
 		Scene.Load();
 		Scene.Run(0.1f);
 		return this;
