@@ -52,6 +52,8 @@ public static class Scene
 		Wire(Game);
 		Wire(Menus);
 		Wire(Draw);
+		foreach (KeyValuePair<string, string> pair in Nested)
+			((GameObject)typeof(Game).GetField(pair.Key).GetValue(Game)).transform.SetParent(((GameObject)typeof(Game).GetField(pair.Value).GetValue(Game)).transform);
 		Game.TrackObjectHolder.transform.parent.SetParent(Game.TrackObjectsMenu.transform);
 		// The drawing pad stands in the middle of the screen, 400 pixels square.
 		Draw.DrawSpace.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
@@ -71,6 +73,18 @@ public static class Scene
 	static readonly Dictionary<string, string> SceneArrayNames = new Dictionary<string, string>
 	{
 		{ "CrewOutTabs", "CrewOutTab" }, { "CrewInTabs", "CrewInTab" }, { "TrackObjectsTabs", "TrackObjectsTab" },
+	};
+
+	// The menus that stand inside others, as the scripts' tab switching implies: a tab hides and
+	// shows its siblings, and closing the outer menu hides what is inside it.
+	static readonly Dictionary<string, string> Nested = new Dictionary<string, string>
+	{
+		{ "CrewMainMenu", "CrewMenu" }, { "CrewOutMenu", "CrewMainMenu" }, { "CrewInMenu", "CrewMainMenu" },
+		{ "CrewJoinMenu", "CrewOutMenu" }, { "CrewCreateMenu", "CrewOutMenu" }, { "CrewMineMenu", "CrewInMenu" },
+		{ "CrewBoardsMenu", "CrewInMenu" }, { "CrewChatMenu", "CrewInMenu" }, { "CrewKickMenu", "CrewMenu" },
+		{ "CrewMottoMenu", "CrewMenu" }, { "CrewChooseIconMenu", "CrewMenu" }, { "SlotsInfoMenu", "SlotsMenu" },
+		{ "TrackObjectsMenu", "TrackMenu" }, { "GameOverRateMenu", "GameOverMenu" },
+		{ "GameOverBonusMenu", "GameOverMenu" }, { "InGameBoxMenu", "InGameMenu" },
 	};
 
 	static void Array(string field, string name, int length)
@@ -246,9 +260,15 @@ public static class Scene
 		{
 			if (!menu.activeInHierarchy) continue;
 			s.AppendLine("[" + menu.name + "]");
+			// Texts of one name, as in a list's rows, share a line.
+			Dictionary<string, List<string>> texts = new Dictionary<string, List<string>>();
 			foreach (Text text in Host.Components<Text>(null))
 				if (text.text != string.Empty && text.gameObject.activeInHierarchy && MenuOf(text.gameObject, menus) == menu)
-					s.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
+				{
+					if (!texts.ContainsKey(text.name)) texts[text.name] = new List<string>();
+					texts[text.name].Add(text.text.Replace("\n", " / "));
+				}
+			foreach (KeyValuePair<string, List<string>> pair in texts) s.AppendLine("  " + pair.Key + ": " + string.Join(" | ", pair.Value));
 			foreach (InputField field in Host.Components<InputField>(null))
 				if (field.gameObject.activeInHierarchy && MenuOf(field.gameObject, menus) == menu)
 					s.AppendLine("  " + field.name + " (input): " + field.text);
