@@ -373,7 +373,11 @@ public partial class Game : MonoBehaviour
 					if(CrewDebug){print(Call2.text);}
 					if(Call2.text=="0")
 					{
+						// The server no longer lists this player in the clan, as after a kick.
+						Saver.Set("CrewID",0);
+						Saver.Save();
 						ChangeNotInCrewCategory(0);
+						StartCoroutine(CheckCrew());
 					}
 					else if(ParseYourCrew(Call2.text))
 					{

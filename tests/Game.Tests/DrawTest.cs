@@ -56,6 +56,7 @@ public class DrawTest
 		Assert.True(Game.BuildMenu.activeSelf);
 
 		OpenPad();
+		colour = Swatch();
 		Device.Press("DrawColor2");
 		Assert.NotEqual(colour, Swatch());
 		Stroke(Cell(2, 1), Cell(2, 6));
