@@ -52,6 +52,11 @@ public static class Scene
 		Wire(Game);
 		Wire(Menus);
 		Wire(Draw);
+		// The store rows' buttons send their handlers' names to the game, and the main menu's profile
+		// button opens the profile menu: no script does either.
+		foreach (KeyValuePair<string, string> pair in new Dictionary<string, string> { { "StoreRowRate", "StoreRatePressed" }, { "StoreRowFacebook", "StoreFacebookPressed" }, { "StoreRowTwitter", "StoreTwitterPressed" } })
+			((GameObject)typeof(Game).GetField(pair.Key).GetValue(Game)).GetComponent<Button>().onClick.AddListener(() => Root.SendMessage(pair.Value));
+		Host.Blank("MainProfile").GetComponent<Button>().onClick.AddListener(() => Game.ProfileMenu.SetActive(true));
 		foreach (KeyValuePair<string, string> pair in Nested)
 			((GameObject)typeof(Game).GetField(pair.Key).GetValue(Game)).transform.SetParent(((GameObject)typeof(Game).GetField(pair.Value).GetValue(Game)).transform);
 		Game.TrackObjectHolder.transform.parent.SetParent(Game.TrackObjectsMenu.transform);
@@ -84,7 +89,8 @@ public static class Scene
 		{ "CrewBoardsMenu", "CrewInMenu" }, { "CrewChatMenu", "CrewInMenu" }, { "CrewKickMenu", "CrewMenu" },
 		{ "CrewMottoMenu", "CrewMenu" }, { "CrewChooseIconMenu", "CrewMenu" }, { "SlotsInfoMenu", "SlotsMenu" },
 		{ "TrackObjectsMenu", "TrackMenu" }, { "GameOverRateMenu", "GameOverMenu" },
-		{ "GameOverBonusMenu", "GameOverMenu" }, { "InGameBoxMenu", "InGameMenu" },
+		{ "GameOverBonusMenu", "GameOverMenu" }, { "InGameBoxMenu", "InGameMenu" }, { "StoreRowRate", "ShopMenu" },
+		{ "StoreRowFacebook", "ShopMenu" }, { "StoreRowTwitter", "ShopMenu" },
 	};
 
 	static void Array(string field, string name, int length)
@@ -186,9 +192,10 @@ public static class Scene
 	public static string Press(string name, int index = 0)
 	{
 		List<Button> buttons = Host.Components<Button>(name);
-		if (buttons.Count > index && !buttons[index].gameObject.activeInHierarchy) return name + " is hidden";
 		if (buttons.Count > index && !buttons[index].interactable) return name + " is not interactable";
-		GameObject menu = buttons.Count > index ? MenuOf(buttons[index].gameObject, AllMenus()) : MenuNamed(name, AllMenus());
+		GameObject named = buttons.Count > index ? buttons[index].gameObject : Host.Objects.Find(go => go.name == name);
+		if (named != null && !named.activeInHierarchy) return name + " is hidden";
+		GameObject menu = named != null ? MenuOf(named, AllMenus()) : MenuNamed(name, AllMenus());
 		if (menu != null && !menu.activeInHierarchy) return name + " is in the hidden " + menu.name;
 		if (buttons.Count > index && Host.Click(buttons[index])) return null;
 		Menus.ButtonPressed(name);

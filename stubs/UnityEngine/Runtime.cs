@@ -411,7 +411,7 @@ namespace UnityEngine
 		// Every exception that a script threw; the player logs it and goes on, as Unity does.
 		public static IList<string> Errors { get { return Runtime.Errors; } }
 
-		public static IList<GameObject> Objects
+		public static List<GameObject> Objects
 		{
 			get { return Runtime.Objects.FindAll(go => !go.Destroyed); }
 		}

@@ -98,6 +98,18 @@ public class Device
 		return Saver.Get("TrackCode0");
 	}
 
+	// Ends a course of mode -1 with that time against that record table.
+	public static void Finish(float time, float[] times, string[] names, bool fromCode = true)
+	{
+		Menus.GameMode = -1;
+		Menus.GameEnded = false;
+		Game.TrackFromCode = fromCode;
+		Game.MatchTime = time;
+		Game.ActiveTrackRecordTimes = times;
+		Game.ActiveTrackRecordNames = names;
+		Game.StartCoroutine(Game.FinishCourse());
+	}
+
 	public static void Currency(int amount)
 	{
 		Game.AddCurrency(amount - Saver.GetInt("Currency"));

@@ -14,18 +14,6 @@ public class PlayTest
 		Device.Press("PlayCode");
 	}
 
-	// Ends a course of mode -1 with that time against that record table.
-	static void Finish(float time, float[] times, string[] names, bool fromCode = true)
-	{
-		Menus.GameMode = -1;
-		Menus.GameEnded = false;
-		Game.TrackFromCode = fromCode;
-		Game.MatchTime = time;
-		Game.ActiveTrackRecordTimes = times;
-		Game.ActiveTrackRecordNames = names;
-		Game.StartCoroutine(Game.FinishCourse());
-	}
-
 	[Fact]
 	public void ACodedCourseIsPlayedToTheFinishAndItsRecordKept()
 	{
@@ -72,7 +60,7 @@ public class PlayTest
 		string[] results = { "1ST PLACE", "2ND PLACE", "3RD PLACE", "FINISHED" };
 		for (int i = 0; i < times.Length; i++)
 		{
-			Finish(times[i], tables[i], new[] { "A", "B", i < 3 ? "" : "C" });
+			Device.Finish(times[i], tables[i], new[] { "A", "B", i < 3 ? "" : "C" });
 			Assert.Equal(i, Game.YourPlace);
 			Assert.Equal(results[i], Game.GameOverResult.text);
 		}
@@ -85,7 +73,7 @@ public class PlayTest
 		Saver.SetInt("Streak", 2);
 		Saver.SetInt("YourCharacter", 5);
 		Game.DifficultyCounter = 130;
-		Finish(10, new[] { 20f, 30f, 40f }, new[] { "A", "B", Menus.PlayerName }, false);
+		Device.Finish(10, new[] { 20f, 30f, 40f }, new[] { "A", "B", Menus.PlayerName }, false);
 		Assert.Equal(3, Saver.GetInt("Streak"));
 		Assert.Equal(new[] { "2", "2", "3", "6" }, System.Array.ConvertAll(Game.GameOverPayoutCurrencyPieces, t => t.text));
 		Assert.Equal(13, Game.GameOverCurrencyEarned);
@@ -100,13 +88,13 @@ public class PlayTest
 	{
 		Device.Ready();
 		string me = Menus.PlayerName;
-		Finish(25, new[] { 20f, 30f, 40f }, new[] { "A", "B", me });
+		Device.Finish(25, new[] { 20f, 30f, 40f }, new[] { "A", "B", me });
 		Assert.Equal(new[] { "A", me, "B" }, Game.ActiveTrackRecordNames);
 		Assert.Equal(new[] { 20f, 25f, 30f }, Game.ActiveTrackRecordTimes);
-		Finish(22, new[] { 20f, 30f, 40f }, new[] { "A", me, "B" });
+		Device.Finish(22, new[] { 20f, 30f, 40f }, new[] { "A", me, "B" });
 		Assert.Equal(new[] { "A", me, "B" }, Game.ActiveTrackRecordNames);
 		Assert.Equal(new[] { 20f, 22f, 40f }, Game.ActiveTrackRecordTimes);
-		Finish(35, new[] { 20f, 30f, 40f }, new[] { me, "A", "B" });
+		Device.Finish(35, new[] { 20f, 30f, 40f }, new[] { me, "A", "B" });
 		Assert.Equal(new[] { 20f, 30f, 40f }, Game.ActiveTrackRecordTimes);
 	}
 
