@@ -127,10 +127,6 @@ namespace UnityEngine
 		{
 			if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color;
 		}
-		public Color GetPixel(int x, int y)
-		{
-			return Pixels[y * width + x];
-		}
 		public void SetPixels(Color[] colors)
 		{
 			Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length));
