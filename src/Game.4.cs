@@ -1009,6 +1009,4 @@ public partial class Game : MonoBehaviour
 		CrewMineMessage.text="["+Loc.L("Lord")+"] "+YourCrew.AdminName+a+YourCrew.Motto+b;
 		CrewMineMessage2.text=CrewMineMessage.text;
 	}
-	
-	
 }
