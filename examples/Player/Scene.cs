@@ -55,10 +55,9 @@ public static class Scene
 		// The store rows' buttons send their handlers' names to the game, and the main menu's profile
 		// button opens the profile menu: no script does either.
 		foreach (KeyValuePair<string, string> pair in new Dictionary<string, string> { { "StoreRowRate", "StoreRatePressed" }, { "StoreRowFacebook", "StoreFacebookPressed" }, { "StoreRowTwitter", "StoreTwitterPressed" } })
-			((GameObject)typeof(Game).GetField(pair.Key).GetValue(Game)).GetComponent<Button>().onClick.AddListener(() => Root.SendMessage(pair.Value));
+			Field(pair.Key).GetComponent<Button>().onClick.AddListener(() => Root.SendMessage(pair.Value));
 		Host.Blank("MainProfile").GetComponent<Button>().onClick.AddListener(() => Game.ProfileMenu.SetActive(true));
-		foreach (KeyValuePair<string, string> pair in Nested)
-			((GameObject)typeof(Game).GetField(pair.Key).GetValue(Game)).transform.SetParent(((GameObject)typeof(Game).GetField(pair.Value).GetValue(Game)).transform);
+		foreach (KeyValuePair<string, string> pair in Nested) Field(pair.Key).transform.SetParent(Field(pair.Value).transform);
 		Game.TrackObjectHolder.transform.parent.SetParent(Game.TrackObjectsMenu.transform);
 		// The drawing pad stands in the middle of the screen, 400 pixels square.
 		Draw.DrawSpace.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
@@ -92,6 +91,11 @@ public static class Scene
 		{ "GameOverBonusMenu", "GameOverMenu" }, { "InGameBoxMenu", "InGameMenu" }, { "StoreRowRate", "ShopMenu" },
 		{ "StoreRowFacebook", "ShopMenu" }, { "StoreRowTwitter", "ShopMenu" },
 	};
+
+	static GameObject Field(string name)
+	{
+		return (GameObject)typeof(Game).GetField(name).GetValue(Game);
+	}
 
 	static void Array(string field, string name, int length)
 	{
