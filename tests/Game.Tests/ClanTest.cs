@@ -158,7 +158,7 @@ public class ClanTest
 		Device.Press("PopupOK");
 
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9");
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + ServerFixture.FreePort());
 		try
 		{
 			Device.Press("CrewBack");

@@ -14,10 +14,7 @@ public sealed class ServerFixture : IDisposable
 
 	public ServerFixture()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = FreePort();
 		Server = new GameServer.Server(port);
 		Server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
@@ -25,6 +22,16 @@ public sealed class ServerFixture : IDisposable
 	public void Dispose()
 	{
 		Server.Dispose();
+	}
+
+	// A port of this machine that nothing listens on.
+	public static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
 	}
 }
 
