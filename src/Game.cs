@@ -686,21 +686,24 @@ public partial class Game : MonoBehaviour
 	}
 	public virtual void AddCurrency(int Amount)
 	{
-		Saver.SetInt("Currency", Saver.GetInt("Currency") + Amount);
-		Saver.Save();
-		TickerCurrency.text = Saver.GetInt("Currency").ToString();
+		AddToTicker("Currency", Amount, TickerCurrency);
 	}
 	public virtual void AddWeekly(int Amount)
 	{
-		Saver.SetInt("WeeklyRewards", Saver.GetInt("WeeklyRewards") + Amount);
-		Saver.Save();
-		TickerWeekly.text = Saver.GetInt("WeeklyRewards").ToString();
+		AddToTicker("WeeklyRewards", Amount, TickerWeekly);
 	}
 	public virtual void AddCareer(int Amount)
 	{
-		Saver.SetInt("CareerRewards", Saver.GetInt("CareerRewards") + Amount);
+		AddToTicker("CareerRewards", Amount, TickerCareer);
+	}
+	/// <summary>
+	/// Adds to a saved total and shows the new total on its ticker text.
+	/// </summary>
+	public virtual void AddToTicker(string Key, int Amount, Text Ticker)
+	{
+		Saver.SetInt(Key, Saver.GetInt(Key) + Amount);
 		Saver.Save();
-		TickerCareer.text = Saver.GetInt("CareerRewards").ToString();
+		Ticker.text = Saver.GetInt(Key).ToString();
 	}
 	/// <summary>
 	/// Spends the cost if the currency covers it. Otherwise the NotEnough popup offers the shop.
