@@ -261,6 +261,8 @@ public class Menus : MonoBehaviour
 		LastMode = GameMode;
 		GameMode = Mode;
 		GameEnded = false;
+		// The previous course's routines end here; the caller runs on until it yields.
+		Game.TheGame.StopAllCoroutines();
 		return SetUpGame(new Game.LoadGameRoutine(Mode, Game.TheGame).GetEnumerator());
 	}
 	IEnumerator SetUpGame(IEnumerator Routine)

@@ -90,6 +90,8 @@ namespace UnityEngine
 		{
 			ActiveSelf = value;
 			if (value) Runtime.Awaken(this);
+			// A body leaves the physics scene with its object, and comes back at rest.
+			else foreach (Component c in Components) if (c is Rigidbody body) body.velocity = body.angularVelocity = Vector3.zero;
 		}
 		public Component AddComponent(Type type)
 		{
@@ -202,6 +204,10 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName)
 		{
 			Runtime.StopCoroutine(this, methodName);
+		}
+		public void StopAllCoroutines()
+		{
+			Runtime.StopCoroutine(this, null);
 		}
 	}
 

@@ -176,7 +176,7 @@ namespace UnityEngine
 		internal static void StopCoroutine(MonoBehaviour owner, string name)
 		{
 			foreach (Coroutine co in Coroutines)
-				if (co.Owner == owner && co.Name == name) co.Done = true;
+				if (co.Owner == owner && (name == null || co.Name == name)) co.Done = true;
 		}
 
 		static void Step(Coroutine co)

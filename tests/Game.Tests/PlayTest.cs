@@ -40,6 +40,23 @@ public class PlayTest
 	}
 
 	[Fact]
+	public void ACourseQuitBeforeItsDropLeavesNothingRunningInTheNextLoad()
+	{
+		string code = Device.Upload(Drop);
+		Device.Ready();
+		PlayCode(code);
+		Device.Until(() => Game.InGameMenu.activeSelf, 20);
+		Device.Press("InGamePause");
+		Device.Press("PauseQuit");
+		PlayCode(code);
+		Device.Until(() => Game.Dropped || Game.GameOverMenu.activeSelf, 20);
+		Assert.False(Game.IntroMenu.activeSelf);
+		Assert.False(Game.GameOverMenu.activeSelf);
+		Device.Until(() => Game.GameOverMenu.activeSelf, 20);
+		Assert.True(Game.MatchTime > 0.9f);
+	}
+
+	[Fact]
 	public void AnUnknownCodeLoadsNothingAndAShortOneCannotBePlayed()
 	{
 		Device.Ready();
