@@ -623,6 +623,13 @@ public partial class Game : MonoBehaviour
 				}
 			}
 		}
+		// The store rows pay once: a saved flag hides its row, and Facebook reveals the Twitter row.
+		StoreRatePressedYet = Saver.GetBoolean("HasRated2");
+		StoreFacebookPressedYet = Saver.GetBoolean("FacebookFollow");
+		StoreTwitterPressedYet = Saver.GetBoolean("TwitterFollow");
+		StoreRowRate.SetActive(!StoreRatePressedYet);
+		StoreRowFacebook.SetActive(!StoreFacebookPressedYet);
+		StoreRowTwitter.SetActive(StoreFacebookPressedYet && !StoreTwitterPressedYet);
 		TrackStart.SetActive(false);
 		TrackEnd.SetActive(false);
 		SlotCosts = new int[SlotsNames.Length];

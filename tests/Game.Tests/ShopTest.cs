@@ -53,6 +53,7 @@ public class ShopTest
 		Device.Press("ShopFacebook");
 		Assert.NotNull(Scene.Press("ShopFacebook"));
 		Assert.Equal(20, Saver.GetInt("Currency"));
+		Assert.False(Game.StoreRowTwitter.activeSelf);
 		Device.Press("StoreRowFacebook");
 		Assert.NotNull(Scene.Press("StoreRowFacebook"));
 		Assert.True(Game.StoreRowTwitter.activeSelf);
@@ -61,6 +62,9 @@ public class ShopTest
 		device.Start();
 		Device.Press("MainShop");
 		Assert.NotNull(Scene.Press("ShopFacebook"));
+		Assert.NotNull(Scene.Press("StoreRowFacebook"));
+		Assert.True(Game.StoreRowTwitter.activeSelf);
+		Game.StartCoroutine(Game.StoreFacebookPressed());
 		Assert.Equal(40, Saver.GetInt("Currency"));
 	}
 
