@@ -30,7 +30,7 @@ public partial class Game : MonoBehaviour
 	public Vector2 BigPoint;
 	public int BoardToShow;
 	public float BuildDefaultSize = 5;
-	public float BuildLimit;
+	public float BuildLimit = 20;
 	public GameObject BuildMenu;
 	public List<BuildTrackObject> BuildTrackCreatedObjects = new List<BuildTrackObject>();
 	public List<GameObject> BuildTrackWarningObjects = new List<GameObject>();

@@ -191,18 +191,19 @@ public static class Scene
 		return true;
 	}
 
-	// A live button with listeners is tapped; any other name is delivered through Menus as a scene
-	// button. A button that is not interactable, or that stands in a hidden menu, takes no press.
+	// A live button with listeners is tapped and a live toggle flips; any other name is delivered
+	// through Menus as a scene button. A button or toggle that is not interactable, or that stands in
+	// a hidden menu, takes no press.
 	public static string Press(string name, int index = 0)
 	{
-		List<Button> buttons = Host.Components<Button>(name);
+		List<Selectable> buttons = Host.Components<Selectable>(name).FindAll(s => s is Button || s is Toggle);
 		if (buttons.Count > index && !buttons[index].interactable) return name + " is not interactable";
 		GameObject named = buttons.Count > index ? buttons[index].gameObject : Host.Objects.Find(go => go.name == name);
 		if (named != null && !named.activeInHierarchy) return name + " is hidden";
 		GameObject menu = named != null ? MenuOf(named, AllMenus()) : MenuNamed(name, AllMenus());
 		if (menu != null && !menu.activeInHierarchy) return name + " is in the hidden " + menu.name;
-		if (buttons.Count > index && Host.Click(buttons[index])) return null;
-		Menus.ButtonPressed(name);
+		if (buttons.Count > index && buttons[index] is Toggle toggle) toggle.isOn = !toggle.isOn;
+		else if (buttons.Count <= index || !Host.Click((Button)buttons[index])) Menus.ButtonPressed(name);
 		return null;
 	}
 

@@ -34,9 +34,19 @@ public class BuildTest
 		Finger.Tap(Finger.On(0, 2));
 		Device.Press("TrackFlashingDelete");
 		Finger.Tap(Finger.On(3, 0));
-		Finger.Drag(Finger.On(3, 0), Finger.On(-3, -5));
+		Finger.Drag(Finger.On(3, 0), Finger.On(-3, -4.2f));
+		// With nothing selected, a drag across empty space pans the view, and the start marker is
+		// tapped at its new place.
+		Device.Press("TrackFlashingConfirm");
+		Device.Touch(TouchPhase.Began, new Vector2(960, 540));
+		Device.Touch(TouchPhase.Moved, new Vector2(860, 540));
+		Device.Touch(TouchPhase.Ended, new Vector2(860, 540));
+		Scene.Run(2);
+		Assert.True(Game.transform.position.x > 1);
+		Finger.Tap(Finger.On(-3, 0));
+		Assert.Equal(12, Game.FlashingHolder.layer);
 		Device.Press("TrackBack");
-		string saved = "-1,-300,0,0,100;-2,-300,-500,0,100;1,200,300,0,100;2,200,-200,0,100";
+		string saved = "-1,-300,0,0,100;-2,-300,-420,0,100;1,200,300,0,100;2,200,-200,0,100";
 		Assert.Equal(saved, Saver.Get("TrackData0"));
 		Assert.True(Game.SlotsInfoMenu.activeSelf);
 

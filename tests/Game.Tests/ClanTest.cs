@@ -17,12 +17,13 @@ public class ClanTest
 		if (Menus.PopupMenu.activeSelf) Device.Press("PopupOK");
 	}
 
-	static void Create(string name, string tag)
+	static void Create(string name, string tag, bool closed = false)
 	{
 		OpenClans();
 		if (Game.CrewOutTabs[1].interactable) Device.Press("CrewOutTab1");
 		Device.Type("CrewCreateName", name);
 		Device.Type("CrewCreateTag", tag);
+		if (closed) Device.Press("CrewCreatePrivacy");
 		Device.Press("CrewCreateButton");
 		Device.Until(() => Game.CrewInMenu.activeSelf || Menus.PopupMenu.activeSelf);
 	}
@@ -31,8 +32,9 @@ public class ClanTest
 	public void ClansAreCreatedJoinedByCodeTalkedInAndLeft()
 	{
 		Device leader = Device.Ready();
-		Create("Hammer Heads", "hmr");
+		Create("Hammer Heads", "hmr", true);
 		Assert.True(Game.CrewMineMenu.activeInHierarchy);
+		Assert.True(Game.YourCrew.IsPrivate);
 		Assert.Equal("HMR", Game.CrewMineTag.text);
 		Assert.Equal("1/50", Game.CrewMineMembersValue.text);
 		string code = Game.CrewMineInviteCodeValue.text;
