@@ -261,8 +261,10 @@ public class Menus : MonoBehaviour
 		LastMode = GameMode;
 		GameMode = Mode;
 		GameEnded = false;
-		// The previous course's routines end here; the caller runs on until it yields.
+		// The previous course's routines end here, the caller runs on until it yields, and a fade that
+		// they leave halfway is cleared.
 		Game.TheGame.StopAllCoroutines();
+		FadeImage.color = new Color(0, 0, 0, 0);
 		return SetUpGame(new Game.LoadGameRoutine(Mode, Game.TheGame).GetEnumerator());
 	}
 	IEnumerator SetUpGame(IEnumerator Routine)
