@@ -482,23 +482,22 @@ public partial class Game : MonoBehaviour
             yield return new UnityEngine.WaitForSeconds((float)1.5f);
             CareerEarned += 14 * TimeEarned;
             WeeklyEarned += 14 * TimeEarned;
-            int Subt = default(int);
+            float Subt = default(float);
             if (Menus.GameMode == 0)
             {
-                Subt = (int)(ActiveTrackBestTimeHolder[0] - MyCompletionTime);
+                Subt = ActiveTrackBestTimeHolder[0] - MyCompletionTime;
             }
             else if (Menus.GameMode == 1)
             {
-                Subt = (int)(ActiveTrackBestTimeHolder[1] - MyCompletionTime);
+                Subt = ActiveTrackBestTimeHolder[1] - MyCompletionTime;
             }
             else
             {
-                Subt = (int)(ActiveTrackBestTimeHolder[2] - MyCompletionTime);
+                Subt = ActiveTrackBestTimeHolder[2] - MyCompletionTime;
             }
             NewRecordText.SetActive(true);
             NewRecordUpdateText.SetActive(true);
-            // Integer division, so the hundredths are dropped before formatting.
-            NewRecordUpdateText.GetComponent<Text>().text = SecondsToBreakdown(- Subt / 100);
+            NewRecordUpdateText.GetComponent<Text>().text = SecondsToBreakdown(- Subt);
             yield return new UnityEngine.WaitForSeconds((float)1.5f);
         }
         else
@@ -700,6 +699,7 @@ public partial class Game : MonoBehaviour
         {
             Saver.Set("TrackCode" + VisibleSlot.ToString(), string.Empty);
             Saver.Set("TrackCleared" + VisibleSlot.ToString(), false);
+            Saver.Save();
         }
         else
         {

@@ -696,7 +696,7 @@ public partial class Game : MonoBehaviour
 		{
 			Menu.Popup("You are already a member of a clan. Leave it first."); 
 		}
-		if(CrewName==string.Empty)
+		else if(CrewName==string.Empty)
 		{
 			Menu.Popup(Loc.L("Enter")+" "+Loc.L("CrewName")+".");
 		}

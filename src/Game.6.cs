@@ -612,6 +612,7 @@ public partial class Game : MonoBehaviour
 						self_.StartCoroutine(Game.Menu.LoadGame(-1));
 					}
 				}
+				else Game.Menu.Popup(Loc.L("Error") + ". " + Loc.L("TryLater"));
 				YieldDefault(1);
 				return false;
 			}

@@ -299,7 +299,8 @@ public partial class Game : MonoBehaviour
 							{
 								// Same slot as before: only the time changes, since the name is
 								// already there. A higher slot inserts the player and shifts the
-								// rest down, dropping the last entry. A lower slot leaves the
+								// rows down to the player's old slot, which drops that old entry
+								// (or the last entry when there was none). A lower slot leaves the
 								// board unchanged.
 								if (jm.YourPlace == jc)
 								{
@@ -307,7 +308,7 @@ public partial class Game : MonoBehaviour
 								}
 								else if (jm.YourPlace < jc)
 								{
-									for (jb = 0; jb < 3; jb++)
+									for (jb = 0; jb < 3 && jb <= jc; jb++)
 									{
 										if (jb == jm.YourPlace)
 										{

@@ -137,8 +137,8 @@ public partial class Game : MonoBehaviour
 						for (index = 0; index < game.ParsedUnfilledCrew.Count; index++)
 						{
 							// The first two entries of the second list swap places and the rest
-							// keep their order: A, B, C is appended as B, A, C.
-							if (index == 0)
+							// keep their order: A, B, C is appended as B, A, C, and A alone as A.
+							if (index == 0 && game.ParsedUnfilledCrew.Count > 1)
 							{
 								crews.Add(game.ParsedUnfilledCrew[1]);
 							}

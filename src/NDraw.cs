@@ -181,7 +181,7 @@ public class NDraw : MonoBehaviour {
 			for (int i=0; i<kPixelsWidth; i++) {
 				// Transparent cells add no cube at all, so an all-transparent drawing yields an
 				// empty mesh.
-				if (pixelsC[i+(j*kPixelsHeight)] == TransparentColor) continue;
+				if (pixelsC[i+(j*kPixelsWidth)] == TransparentColor) continue;
 
 				// Centers the model on the origin. With width 16 and i=0, x runs from -8 to -7
 				// before scaling, so -0.5 to -0.4375 after. kPixelsWidth/2 is integer division, so
@@ -211,7 +211,7 @@ public class NDraw : MonoBehaviour {
 					allVerts.Add(verts[v]);
 
 				for (int v=0; v<verts.Length; v++)
-					allColors.Add(pixelsC[i+(j*kPixelsHeight)]);
+					allColors.Add(pixelsC[i+(j*kPixelsWidth)]);
 
 				Vector3 up = Vector3.up;
 				Vector3 down = Vector3.down;
@@ -445,7 +445,8 @@ public class NDraw : MonoBehaviour {
 
 	void ColorLoad() {
 		// kColors is static and is read only once for every NDraw. Later calls keep the first
-		// palette and do not allocate curDraw.
+		// palette.
+		if (curDraw == null) curDraw = new int[kPixelsWidth*kPixelsHeight];
 		if (kColors != null) return;
 
 		kColors = new Color[ColorHolder.transform.childCount];
@@ -453,7 +454,6 @@ public class NDraw : MonoBehaviour {
 			Image img = (Image)ColorHolder.transform.GetChild(i).gameObject.GetComponent(typeof(Image));
 			kColors[i] = img.color;
 		}
-		if (curDraw == null) curDraw = new int[kPixelsWidth*kPixelsHeight];
 			
 	}
 

@@ -111,6 +111,9 @@ public class PlayTest
 		Device.Finish(22, new[] { 20f, 30f, 40f }, new[] { "A", me, "B" });
 		Assert.Equal(new[] { "A", me, "B" }, Game.ActiveTrackRecordNames);
 		Assert.Equal(new[] { 20f, 22f, 40f }, Game.ActiveTrackRecordTimes);
+		Device.Finish(15, new[] { 20f, 30f, 40f }, new[] { "A", me, "B" });
+		Assert.Equal(new[] { me, "A", "B" }, Game.ActiveTrackRecordNames);
+		Assert.Equal(new[] { 15f, 20f, 40f }, Game.ActiveTrackRecordTimes);
 		Device.Finish(35, new[] { 20f, 30f, 40f }, new[] { me, "A", "B" });
 		Assert.Equal(new[] { 20f, 30f, 40f }, Game.ActiveTrackRecordTimes);
 	}
