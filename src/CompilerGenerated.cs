@@ -3,5 +3,5 @@
 /// </summary>
 public static class CompilerGenerated
 {
-	public delegate void gr(int Index);
+	public delegate void IndexCallback(int Index);
 }

@@ -345,7 +345,7 @@ public partial class Game : MonoBehaviour
 			CrewLoadingWheel.SetActive(false);
 			ChangeNotInCrewCategory(0);
 			CrewSearchInput.text=string.Empty;
-			StartCoroutine(new aq(this).GetEnumerator());
+			StartCoroutine(new CrewUnfilledRoutine(this).GetEnumerator());
 		}
 		else
 		{

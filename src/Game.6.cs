@@ -64,14 +64,14 @@ public partial class Game : MonoBehaviour
 		yield return null;
 	}
 	public virtual IEnumerator  ButtonWasPressed (string Name){
-		return new ca(Name, this).GetEnumerator();
+		return new ButtonWasPressedRoutine(Name, this).GetEnumerator();
 	}
 	public virtual void  Main (){
 	}
 
 	[System.Serializable]
 	internal class CallbackClosure {
-		internal CompilerGenerated.gr callback;
+		internal CompilerGenerated.IndexCallback callback;
 		internal int index;
 		public CallbackClosure() {}
 	}

@@ -10,32 +10,32 @@ using UnityScript.Lang;
 
 public partial class Game : MonoBehaviour
 {
-	internal sealed partial class q : GenericGenerator<object> {
-		internal Game ja;
-		public q(Game self_)
+	internal sealed partial class FinishCourseRoutine : GenericGenerator<object> {
+		internal Game game;
+		public FinishCourseRoutine(Game self_)
 		{
-			ja = self_;
+			game = self_;
 		}
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new s(ja);
+			return new Enumerator(game);
 		}
-		internal sealed partial class s : GenericGeneratorEnumerator<object>, IEnumerator {
-			internal int jb;
-			internal int jc;
-			internal float jd;
-			internal int je;
-			internal int[] jf;
-			internal int[] jg;
-			internal int[] jh;
-			internal bool ji;
-			internal int jj;
-			internal float[] jk;
-			internal string[] jl;
-			internal Game jm;
-			public s(Game self_)
+		internal sealed partial class Enumerator : GenericGeneratorEnumerator<object>, IEnumerator {
+			internal int i;
+			internal int oldPlace;
+			internal float oldTime;
+			internal int shift;
+			internal int[] currencyPieces;
+			internal int[] careerPieces;
+			internal int[] weeklyPieces;
+			internal bool newBest;
+			internal int reportedTime;
+			internal float[] oldTimes;
+			internal string[] oldNames;
+			internal Game game;
+			public Enumerator(Game self_)
 			{
-				jm = self_;
+				game = self_;
 			}
 			public override bool MoveNext()
 			{
@@ -52,95 +52,95 @@ public partial class Game : MonoBehaviour
 						return false;
 					}
 					Menus.GameEnded = true;
-					jm.Torso.isKinematic = true;
-					jm.InGameMenu.SetActive(false);
-					jm.InGameWorldMenu.SetActive(false);
-					jm.PauseMenu.SetActive(false);
-					jm.TickerMenu.SetActive(false);
-					jm.IntroMenu.SetActive(false);
-					if (jm.TrackFromCode)
+					game.Torso.isKinematic = true;
+					game.InGameMenu.SetActive(false);
+					game.InGameWorldMenu.SetActive(false);
+					game.PauseMenu.SetActive(false);
+					game.TickerMenu.SetActive(false);
+					game.IntroMenu.SetActive(false);
+					if (game.TrackFromCode)
 					{
-						jm.GameOverNext.SetActive(false);
+						game.GameOverNext.SetActive(false);
 					}
 					else
 					{
-						jm.GameOverNext.SetActive(true);
+						game.GameOverNext.SetActive(true);
 					}
-					if (!jm.TutorialPlaythrough)
+					if (!game.TutorialPlaythrough)
 					{
 						// In game mode -2 (when not loading) finishing only marks this slot as
 						// cleared and returns to scene 0. There are no results or payouts.
 						if (Menus.GameMode == -2 && !Menus.LoadingGame)
 						{
 							// The key is per slot. Example: slot 2 gives "TrackCleared2".
-							Saver.Set(RuntimeServices.op_Addition("TrackCleared", jm.VisibleSlot.ToString()), true);
+							Saver.Set(RuntimeServices.op_Addition("TrackCleared", game.VisibleSlot.ToString()), true);
 							Saver.Save();
-							jm.StartCoroutine(Menu.LoadGame(0));
+							game.StartCoroutine(Menu.LoadGame(0));
 						}
 						else
 						{
-							jm.GameOverTimesTrackName.text = jm.ActiveTrackName;
-							jm.GameOverTimesTrackCode.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Loc.L("Share Code"), ": "), jm.ActiveTrackInviteCode);
-							jm.YourPlace = 3;
+							game.GameOverTimesTrackName.text = game.ActiveTrackName;
+							game.GameOverTimesTrackCode.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Loc.L("Share Code"), ": "), game.ActiveTrackInviteCode);
+							game.YourPlace = 3;
 							// Place is the first of three record slots that is empty (time 0) or
 							// slower than this run; 3 means no placing. Example: records 30, 40, 0
 							// and a time of 35 give place 1.
-							for (jb = 0; jb < 3; jb++)
+							for (i = 0; i < 3; i++)
 							{
-								if (jm.ActiveTrackRecordTimes[jb] == 0 || jm.MatchTime < jm.ActiveTrackRecordTimes[jb])
+								if (game.ActiveTrackRecordTimes[i] == 0 || game.MatchTime < game.ActiveTrackRecordTimes[i])
 								{
-									jm.YourPlace = jb;
+									game.YourPlace = i;
 									break;
 								}
 							}
-							if (jm.YourPlace == 0)
+							if (game.YourPlace == 0)
 							{
-								jm.GameOverResult.text = Loc.L("Place1");
+								game.GameOverResult.text = Loc.L("Place1");
 							}
-							if (jm.YourPlace == 1)
+							if (game.YourPlace == 1)
 							{
-								jm.GameOverResult.text = Loc.L("Place2");
+								game.GameOverResult.text = Loc.L("Place2");
 							}
-							if (jm.YourPlace == 2)
+							if (game.YourPlace == 2)
 							{
-								jm.GameOverResult.text = Loc.L("Place3");
+								game.GameOverResult.text = Loc.L("Place3");
 							}
-							if (jm.YourPlace == 3)
+							if (game.YourPlace == 3)
 							{
-								jm.GameOverResult.text = Loc.L("FINISHED");
+								game.GameOverResult.text = Loc.L("FINISHED");
 							}
 							Saver.SetInt("CoursesDone", Saver.GetInt("CoursesDone") + 1);
-							jm.LastGameWon = true;
-							jc = 3;
-							jd = 0f;
-							// jc is the player's own slot on the stored board (3 if absent), and
-							// jd is its time (0 if absent).
-							for (jb = 0; jb < 3; jb++)
+							game.LastGameWon = true;
+							oldPlace = 3;
+							oldTime = 0f;
+							// oldPlace is the player's own slot on the stored board (3 if absent),
+							// and oldTime is its time (0 if absent).
+							for (i = 0; i < 3; i++)
 							{
-								if (jm.ActiveTrackRecordNames[jb] == Menus.PlayerName)
+								if (game.ActiveTrackRecordNames[i] == Menus.PlayerName)
 								{
-									jd = jm.ActiveTrackRecordTimes[jb];
-									jc = jb;
+									oldTime = game.ActiveTrackRecordTimes[i];
+									oldPlace = i;
 									break;
 								}
 							}
-							je = 0;
-							// Builds the four-row board with the player inserted at YourPlace. je
+							shift = 0;
+							// Builds the four-row board with the player inserted at YourPlace. shift
 							// becomes 1 once the player's row is written, so later rows read the
 							// record one slot back. Example: place 1 shows record 0, player,
 							// record 1, record 2.
-							for (jb = 0; jb < 4; jb++)
+							for (i = 0; i < 4; i++)
 							{
-								if (jb == jm.YourPlace)
+								if (i == game.YourPlace)
 								{
-									je = 1;
-									jm.GameOverTimes[jb].text = jm.SecondsToBreakdown(jm.MatchTime);
-									jm.GameOverTimesNames[jb].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#00c605>", Menus.PlayerName), "</color>");
+									shift = 1;
+									game.GameOverTimes[i].text = game.SecondsToBreakdown(game.MatchTime);
+									game.GameOverTimesNames[i].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#00c605>", Menus.PlayerName), "</color>");
 								}
 								else
 								{
-									jm.GameOverTimes[jb].text = jm.SecondsToBreakdown(jm.ActiveTrackRecordTimes[jb - je]);
-									jm.GameOverTimesNames[jb].text = jm.ActiveTrackRecordNames[jb - je];
+									game.GameOverTimes[i].text = game.SecondsToBreakdown(game.ActiveTrackRecordTimes[i - shift]);
+									game.GameOverTimesNames[i].text = game.ActiveTrackRecordNames[i - shift];
 								}
 							}
 							Menu.Achievement("complete", 100f);
@@ -150,191 +150,191 @@ public partial class Game : MonoBehaviour
 								Saver.Save();
 								Menu.Popup("Earn diamonds with high scores or by beating multiple tracks in a row without quitting. Earn medals to compete in the Clan Wars.", 2f);
 							}
-							jm.GameOverMenu.SetActive(true);
-							jm.GameOverMedalInfo.SetActive(false);
-							jm.GameOverBonusMenu.SetActive(false);
-							if (jm.YourPlace < 3)
+							game.GameOverMenu.SetActive(true);
+							game.GameOverMedalInfo.SetActive(false);
+							game.GameOverBonusMenu.SetActive(false);
+							if (game.YourPlace < 3)
 							{
-								jm.GameOverResult.text = Loc.L(RuntimeServices.op_Addition("Place", (jm.YourPlace + 1).ToString())).ToUpper();
+								game.GameOverResult.text = Loc.L(RuntimeServices.op_Addition("Place", (game.YourPlace + 1).ToString())).ToUpper();
 							}
 							else
 							{
-								jm.GameOverResult.text = Loc.L("finished").ToUpper();
+								game.GameOverResult.text = Loc.L("finished").ToUpper();
 							}
-							jm.GameOverPayoutBoxDetails.SetActive(true);
-							jf = new int[4];
-							jg = new int[4];
-							jh = new int[4];
-							if (!jm.TrackReplay)
+							game.GameOverPayoutBoxDetails.SetActive(true);
+							currencyPieces = new int[4];
+							careerPieces = new int[4];
+							weeklyPieces = new int[4];
+							if (!game.TrackReplay)
 							{
 								// Difficulty payout: DifficultyCounter / 20 rounded down, then
 								// scaled. Example: 130 gives 6 before scaling. Replays earn none.
-								jf[3] = (int)Mathf.Floor(jm.DifficultyCounter / 20);
-								jf[3] = (int)Mathf.Round(jf[3] * Menus.Tune("GameOverCurrencyScalar"));
+								currencyPieces[3] = (int)Mathf.Floor(game.DifficultyCounter / 20);
+								currencyPieces[3] = (int)Mathf.Round(currencyPieces[3] * Menus.Tune("GameOverCurrencyScalar"));
 							}
 							// Pays for slots gained over the player's previous placing. Example:
 							// no prior entry (3) and first place (0) pays 3. Only the currency
 							// piece is scaled; the career and weekly pieces stay unscaled.
-							if (jc > jm.YourPlace)
+							if (oldPlace > game.YourPlace)
 							{
-								jf[0] = jc - jm.YourPlace;
-								jf[0] = (int)Mathf.Round(jf[0] * Menus.Tune("GameOverCurrencyScalar"));
-								jg[0] = jc - jm.YourPlace;
-								jh[0] = jc - jm.YourPlace;
+								currencyPieces[0] = oldPlace - game.YourPlace;
+								currencyPieces[0] = (int)Mathf.Round(currencyPieces[0] * Menus.Tune("GameOverCurrencyScalar"));
+								careerPieces[0] = oldPlace - game.YourPlace;
+								weeklyPieces[0] = oldPlace - game.YourPlace;
 							}
 							// Streak only grows on tracks that are neither from a code nor a
 							// replay, and stops at StreakCap. It is incremented before paying, so
 							// the first run pays for a streak of 1.
-							if (!jm.TrackFromCode && !jm.TrackReplay)
+							if (!game.TrackFromCode && !game.TrackReplay)
 							{
 								if (Saver.GetInt("Streak") < Menus.Tune("StreakCap"))
 								{
 									Saver.SetInt("Streak", Saver.GetInt("Streak") + 1);
 								}
-								jm.GameOverPayoutTitles[1].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Loc.L("Streak").ToUpper(), ": "), Saver.GetInt("Streak").ToString());
-								jf[1] = (int)Mathf.Ceil(Saver.GetInt("Streak") * Menus.Tune("StreakScalar"));
-								jf[1] = (int)Mathf.Round(jf[1] * Menus.Tune("GameOverCurrencyScalar"));
-								jg[1] = (int)Mathf.Ceil(Saver.GetInt("Streak") * Menus.Tune("StreakScalar"));
-								jh[1] = (int)Mathf.Ceil(Saver.GetInt("Streak") * Menus.Tune("StreakScalar"));
+								game.GameOverPayoutTitles[1].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Loc.L("Streak").ToUpper(), ": "), Saver.GetInt("Streak").ToString());
+								currencyPieces[1] = (int)Mathf.Ceil(Saver.GetInt("Streak") * Menus.Tune("StreakScalar"));
+								currencyPieces[1] = (int)Mathf.Round(currencyPieces[1] * Menus.Tune("GameOverCurrencyScalar"));
+								careerPieces[1] = (int)Mathf.Ceil(Saver.GetInt("Streak") * Menus.Tune("StreakScalar"));
+								weeklyPieces[1] = (int)Mathf.Ceil(Saver.GetInt("Streak") * Menus.Tune("StreakScalar"));
 							}
 							else
 							{
-								jm.GameOverPayoutTitles[1].text = Loc.L("Streak").ToUpper();
+								game.GameOverPayoutTitles[1].text = Loc.L("Streak").ToUpper();
 							}
 							// CharacterBonus acts as a multiplier, so only the part above 1 is
 							// paid, rounded up. Example: pieces summing to 10 with a bonus of 1.25
 							// give 3. This piece never adds career or weekly points.
-							jf[2] = (int)Mathf.Ceil((jf[0] + jf[1] + jf[3]) * 1f * (jm.CharacterBonus() - 1f));
-							jg[2] = 0;
-							jh[2] = 0;
+							currencyPieces[2] = (int)Mathf.Ceil((currencyPieces[0] + currencyPieces[1] + currencyPieces[3]) * 1f * (game.CharacterBonus() - 1f));
+							careerPieces[2] = 0;
+							weeklyPieces[2] = 0;
 							// With no clan (CrewID 0) all weekly pieces are zeroed and the medal
 							// info panel is shown.
 							if (Saver.GetInt("CrewID") == 0)
 							{
-								jm.GameOverMedalInfo.SetActive(true);
-								for (jb = 0; jb < Extensions.get_length(jh); jb++)
+								game.GameOverMedalInfo.SetActive(true);
+								for (i = 0; i < Extensions.get_length(weeklyPieces); i++)
 								{
-									jh[jb] = 0;
+									weeklyPieces[i] = 0;
 								}
 							}
-							jm.GameOverCurrencyEarned = 0;
-							jm.GameOverCareerEarned = 0;
-							jm.GameOverWeeklyEarned = 0;
-							for (jb = 0; jb < Extensions.get_length(jf); jb++)
+							game.GameOverCurrencyEarned = 0;
+							game.GameOverCareerEarned = 0;
+							game.GameOverWeeklyEarned = 0;
+							for (i = 0; i < Extensions.get_length(currencyPieces); i++)
 							{
-								jm.GameOverCurrencyEarned = jm.GameOverCurrencyEarned + jf[jb];
-								if (jf[jb] == 0)
+								game.GameOverCurrencyEarned = game.GameOverCurrencyEarned + currencyPieces[i];
+								if (currencyPieces[i] == 0)
 								{
-									jm.GameOverPayoutCurrencyPieces[jb].text = "-";
+									game.GameOverPayoutCurrencyPieces[i].text = "-";
 								}
 								else
 								{
-									jm.GameOverPayoutCurrencyPieces[jb].text = jf[jb].ToString();
+									game.GameOverPayoutCurrencyPieces[i].text = currencyPieces[i].ToString();
 								}
-								jm.GameOverCareerEarned = jm.GameOverCareerEarned + jg[jb];
-								if (jg[jb] == 0)
+								game.GameOverCareerEarned = game.GameOverCareerEarned + careerPieces[i];
+								if (careerPieces[i] == 0)
 								{
-									jm.GameOverPayoutCareerPieces[jb].text = "-";
-								}
-								else
-								{
-									jm.GameOverPayoutCareerPieces[jb].text = jg[jb].ToString();
-								}
-								jm.GameOverWeeklyEarned = jm.GameOverWeeklyEarned + jh[jb];
-								if (jh[jb] == 0)
-								{
-									jm.GameOverPayoutWeeklyPieces[jb].text = "-";
+									game.GameOverPayoutCareerPieces[i].text = "-";
 								}
 								else
 								{
-									jm.GameOverPayoutWeeklyPieces[jb].text = jh[jb].ToString();
+									game.GameOverPayoutCareerPieces[i].text = careerPieces[i].ToString();
+								}
+								game.GameOverWeeklyEarned = game.GameOverWeeklyEarned + weeklyPieces[i];
+								if (weeklyPieces[i] == 0)
+								{
+									game.GameOverPayoutWeeklyPieces[i].text = "-";
+								}
+								else
+								{
+									game.GameOverPayoutWeeklyPieces[i].text = weeklyPieces[i].ToString();
 								}
 							}
 							// The doubler applies after the per-piece texts are filled, so when it
 							// is on the shown pieces add up to half the total.
 							if (Saver.GetBoolean("Doubler"))
 							{
-								jm.GameOverCurrencyEarned = jm.GameOverCurrencyEarned * 2;
+								game.GameOverCurrencyEarned = game.GameOverCurrencyEarned * 2;
 							}
-							jm.GameOverPayoutCurrency.text = jm.GameOverCurrencyEarned.ToString();
-							jm.GameOverPayoutCareer.text = jm.GameOverCareerEarned.ToString();
-							jm.GameOverPayoutWeekly.text = jm.GameOverWeeklyEarned.ToString();
+							game.GameOverPayoutCurrency.text = game.GameOverCurrencyEarned.ToString();
+							game.GameOverPayoutCareer.text = game.GameOverCareerEarned.ToString();
+							game.GameOverPayoutWeekly.text = game.GameOverWeeklyEarned.ToString();
 							// The bonus texts show twice the final totals, including any doubler
 							// already applied.
-							jm.GameOverPayoutBonusCurrency.text = (jm.GameOverCurrencyEarned * 2).ToString();
-							jm.GameOverPayoutBonusCareer.text = (jm.GameOverCareerEarned * 2).ToString();
-							jm.GameOverPayoutBonusWeekly.text = (jm.GameOverWeeklyEarned * 2).ToString();
-							jm.AddCurrency(jm.GameOverCurrencyEarned);
-							ji = false;
+							game.GameOverPayoutBonusCurrency.text = (game.GameOverCurrencyEarned * 2).ToString();
+							game.GameOverPayoutBonusCareer.text = (game.GameOverCareerEarned * 2).ToString();
+							game.GameOverPayoutBonusWeekly.text = (game.GameOverWeeklyEarned * 2).ToString();
+							game.AddCurrency(game.GameOverCurrencyEarned);
+							newBest = false;
 							// Counts as a new best if the player placed above their previous slot
-							// or beat their own time. With no prior entry jd is 0, so only the
+							// or beat their own time. With no prior entry oldTime is 0, so only the
 							// placing can qualify.
-							if (jm.YourPlace < jc || jm.MatchTime < jd)
+							if (game.YourPlace < oldPlace || game.MatchTime < oldTime)
 							{
 								Menu.Achievement("champion", 100f);
-								ji = true;
+								newBest = true;
 							}
 							// The time is reported in hundredths of a second, and only for a new
 							// best. Example: 41.237 s gives 4123. Values of 999999999 or more, and
 							// non-best runs, are sent as 0.
-							jj = (int)Mathf.Floor(jm.MatchTime * 100);
-							if (jj >= 999999999 || !ji)
+							reportedTime = (int)Mathf.Floor(game.MatchTime * 100);
+							if (reportedTime >= 999999999 || !newBest)
 							{
-								jj = 0;
+								reportedTime = 0;
 							}
-							jm.CrewReport(jm.GameOverWeeklyEarned, jm.GameOverCareerEarned, jj);
-							jm.AddWeekly(jm.GameOverWeeklyEarned);
-							jm.AddCareer(jm.GameOverCareerEarned);
-							je = 0;
+							game.CrewReport(game.GameOverWeeklyEarned, game.GameOverCareerEarned, reportedTime);
+							game.AddWeekly(game.GameOverWeeklyEarned);
+							game.AddCareer(game.GameOverCareerEarned);
+							shift = 0;
 							// Snapshot of the board, taken before it is rewritten in place, so the
 							// shift below reads the old order.
-							jk = new float[3];
-							jl = new string[3];
-							for (jb = 0; jb < 3; jb++)
+							oldTimes = new float[3];
+							oldNames = new string[3];
+							for (i = 0; i < 3; i++)
 							{
-								jk[jb] = jm.ActiveTrackRecordTimes[jb];
-								jl[jb] = jm.ActiveTrackRecordNames[jb];
+								oldTimes[i] = game.ActiveTrackRecordTimes[i];
+								oldNames[i] = game.ActiveTrackRecordNames[i];
 							}
-							if (jm.YourPlace != 3)
+							if (game.YourPlace != 3)
 							{
 								// Same slot as before: only the time changes, since the name is
 								// already there. A higher slot inserts the player and shifts the
 								// rows down to the player's old slot, which drops that old entry
 								// (or the last entry when there was none). A lower slot leaves the
 								// board unchanged.
-								if (jm.YourPlace == jc)
+								if (game.YourPlace == oldPlace)
 								{
-									jm.ActiveTrackRecordTimes[jc] = jm.MatchTime;
+									game.ActiveTrackRecordTimes[oldPlace] = game.MatchTime;
 								}
-								else if (jm.YourPlace < jc)
+								else if (game.YourPlace < oldPlace)
 								{
-									for (jb = 0; jb < 3 && jb <= jc; jb++)
+									for (i = 0; i < 3 && i <= oldPlace; i++)
 									{
-										if (jb == jm.YourPlace)
+										if (i == game.YourPlace)
 										{
-											je = 1;
-											jm.ActiveTrackRecordTimes[jb] = jm.MatchTime;
-											jm.ActiveTrackRecordNames[jb] = Menus.PlayerName;
+											shift = 1;
+											game.ActiveTrackRecordTimes[i] = game.MatchTime;
+											game.ActiveTrackRecordNames[i] = Menus.PlayerName;
 										}
 										else
 										{
-											jm.ActiveTrackRecordTimes[jb] = jk[jb - je];
-											jm.ActiveTrackRecordNames[jb] = jl[jb - je];
+											game.ActiveTrackRecordTimes[i] = oldTimes[i - shift];
+											game.ActiveTrackRecordNames[i] = oldNames[i - shift];
 										}
 									}
 								}
 							}
-							if (!jm.TrackFromCode)
+							if (!game.TrackFromCode)
 							{
 								Menus.Score("randomFinishes");
 							}
-							if (!jm.TrackReplay && !jm.TrackFromCode)
+							if (!game.TrackReplay && !game.TrackFromCode)
 							{
-								jm.GameOverRateMenu.SetActive(true);
+								game.GameOverRateMenu.SetActive(true);
 							}
 							else
 							{
-								jm.GameOverRateMenu.SetActive(false);
+								game.GameOverRateMenu.SetActive(false);
 							}
 							// Puts the generator in its finished state; the false returned below
 							// ends the coroutine.
@@ -349,35 +349,35 @@ public partial class Game : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				jm.StartCoroutine(Menu.LoadGame(0));
+				game.StartCoroutine(Menu.LoadGame(0));
 				return false;
 			}
 		}
 	}
 
 	[Serializable]
-	internal sealed class t : GenericGenerator<WWW> {
+	internal sealed class UploadTrackRoutine : GenericGenerator<WWW> {
 		internal Game game;
 
-		public t(Game self_)
+		public UploadTrackRoutine(Game self_)
 		{
 			game = self_;
 		}
 
 		public override IEnumerator<WWW> GetEnumerator()
 		{
-			return new u(game);
+			return new Enumerator(game);
 		}
 
 		[Serializable]
-		internal sealed class u : GenericGeneratorEnumerator<WWW>, IEnumerator {
+		internal sealed class Enumerator : GenericGeneratorEnumerator<WWW>, IEnumerator {
 			internal WWWForm form;
 			internal WWW request;
 			internal bool failed;
 			internal string[] reply;
 			internal Game game;
 
-			public u(Game self_)
+			public Enumerator(Game self_)
 			{
 				game = self_;
 			}
@@ -442,10 +442,10 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class v : GenericGenerator<object> {
+	internal sealed class ShowTrackObjectsTabRoutine : GenericGenerator<object> {
 		internal int tab;
 		internal Game game;
-		public v(int Index, Game self_)
+		public ShowTrackObjectsTabRoutine(int Index, Game self_)
 		{
 			tab = Index;
 			game = self_;
@@ -453,16 +453,16 @@ public partial class Game : MonoBehaviour
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new w(tab, game);
+			return new Enumerator(tab, game);
 		}
 
 		[Serializable]
-		internal sealed class w : GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed class Enumerator : GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			internal int i;
 			internal int tab;
 			internal Game game;
-			public w(int Index, Game self_)
+			public Enumerator(int Index, Game self_)
 			{
 				tab = Index;
 				game = self_;
@@ -555,11 +555,11 @@ public partial class Game : MonoBehaviour
 	}
 	
 	[Serializable]
-	internal sealed class ae : GenericGenerator<object> {
+	internal sealed class ShowCharacterRoutine : GenericGenerator<object> {
 		internal int index;
 		internal Game game;
 
-		public ae(int Index, Game self_)
+		public ShowCharacterRoutine(int Index, Game self_)
 		{
 			index = Index;
 			game = self_;
@@ -567,16 +567,16 @@ public partial class Game : MonoBehaviour
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new af(index, game);
+			return new Enumerator(index, game);
 		}
 
 		[Serializable]
-		internal sealed class af : GenericGeneratorEnumerator<object>, IEnumerator {
+		internal sealed class Enumerator : GenericGeneratorEnumerator<object>, IEnumerator {
 			internal int i;
 			internal int index;
 			internal Game game;
 
-			public af(int Index, Game self_)
+			public Enumerator(int Index, Game self_)
 			{
 				index = Index;
 				game = self_;
@@ -670,22 +670,22 @@ public partial class Game : MonoBehaviour
 	}
 	
 	[Serializable]
-	internal sealed class ag : GenericGenerator<WaitForSeconds> {
+	internal sealed class CheckVideoCacheRoutine : GenericGenerator<WaitForSeconds> {
 		internal Game game;
-		public ag(Game self_)
+		public CheckVideoCacheRoutine(Game self_)
 		{
 			game = self_;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
 		{
-			return new ah(game);
+			return new Enumerator(game);
 		}
 
 		[Serializable]
-		internal sealed class ah : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator {
+		internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator {
 			internal Game game;
-			public ah(Game self_)
+			public Enumerator(Game self_)
 			{
 				game = self_;
 			}
@@ -713,26 +713,26 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class ao : GenericGenerator<WWW> {
+	internal sealed class CrewCheckRoutine : GenericGenerator<WWW> {
 		internal Game game;
-		public ao(Game self_)
+		public CrewCheckRoutine(Game self_)
 		{
 			game = self_;
 		}
 
 		public override IEnumerator<WWW> GetEnumerator()
 		{
-			return new ap(game);
+			return new Enumerator(game);
 		}
 
 		[Serializable]
-		internal sealed class ap : GenericGeneratorEnumerator<WWW>, IEnumerator {
+		internal sealed class Enumerator : GenericGeneratorEnumerator<WWW>, IEnumerator {
 			internal WWWForm form;
 			internal WWW request;
 			internal string[] reply;
 			internal Game game;
 
-			public ap(Game self_)
+			public Enumerator(Game self_)
 			{
 				game = self_;
 			}
@@ -822,25 +822,25 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class aq : GenericGenerator<WWW> {
+	internal sealed class CrewUnfilledRoutine : GenericGenerator<WWW> {
 		internal Game game;
-		public aq(Game self_)
+		public CrewUnfilledRoutine(Game self_)
 		{
 			game = self_;
 		}
 
 		public override IEnumerator<WWW> GetEnumerator()
 		{
-			return new ar(game);
+			return new Enumerator(game);
 		}
 
 		[Serializable]
-		internal sealed class ar : GenericGeneratorEnumerator<WWW>, IEnumerator {
+		internal sealed class Enumerator : GenericGeneratorEnumerator<WWW>, IEnumerator {
 			internal WWWForm form;
 			internal WWW request;
 			internal int i;
 			internal Game game;
-			public ar(Game self_)
+			public Enumerator(Game self_)
 			{
 				game = self_;
 			}

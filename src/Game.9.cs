@@ -2,9 +2,9 @@ using UnityEngine;
 
 public partial class Game : MonoBehaviour
 {
-	internal sealed partial class ca : Boo.Lang.GenericGenerator<Coroutine>
+	internal sealed partial class ButtonWasPressedRoutine : Boo.Lang.GenericGenerator<Coroutine>
 	{
-		internal sealed partial class cb : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
+		internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
 		{
 			/// <summary>
 			/// This is a generator step, so one press is handled per run. State 0 dispatches the
@@ -23,9 +23,9 @@ public partial class Game : MonoBehaviour
 				case 1:
 					return false;
 				case 2:
-					// Resumed from GameOverShare with a top-three finish. qx already holds the
+					// Resumed from GameOverShare with a top-three finish. placeText already holds the
 					// place text, for example "2nd Place on course ...".
-					NativeShare.Share(qx + " on course " + rd.ActiveTrackInviteCode +
+					NativeShare.Share(placeText + " on course " + game.ActiveTrackInviteCode +
 									  " in #climbyhammer! studio.example/climby-hammer/", Application.persistentDataPath + "/" + "ClimbyHammer",
 						string.Empty, "My Climby Hammer Victory", "image/png", true, string.Empty);
 					YieldDefault(1);
@@ -33,7 +33,7 @@ public partial class Game : MonoBehaviour
 				case 3:
 					// Resumed from GameOverShare when YourPlace is 3 or more, so no place is
 					// named.
-					NativeShare.Share("I beat course " + rd.ActiveTrackInviteCode +
+					NativeShare.Share("I beat course " + game.ActiveTrackInviteCode +
 									  " in #climbyhammer! studio.example/climby-hammer/", Application.persistentDataPath + "/" + "ClimbyHammer",
 						string.Empty, "My Climby Hammer Victory", "image/png", true, string.Empty);
 					YieldDefault(1);
@@ -43,16 +43,16 @@ public partial class Game : MonoBehaviour
 					// exists. The code shared is the one saved under TrackCode plus the visible
 					// slot.
 					NativeShare.Share("Challenge my course in #climbyhammer with code " +
-									  Saver.Get("TrackCode" + rd.VisibleSlot.ToString()) +
+									  Saver.Get("TrackCode" + game.VisibleSlot.ToString()) +
 									  "! studio.example/climby-hammer/", Application.persistentDataPath + "/" + "ClimbyHammer",
 						string.Empty, "My Climby Hammer Course", "image/png", true, string.Empty);
 					// The pieces built by BuildTrackFromSave just for the screenshot are destroyed
 					// here, so they do not stay in the scene behind the slots menu.
-					if (rd.BuildTrackCreatedObjects != null)
+					if (game.BuildTrackCreatedObjects != null)
 					{
-						qz = 0;
-						for (; qz < rd.BuildTrackCreatedObjects.Count; qz++)
-							Destroy(rd.BuildTrackCreatedObjects[qz].Obj);
+						i = 0;
+						for (; i < game.BuildTrackCreatedObjects.Count; i++)
+							Destroy(game.BuildTrackCreatedObjects[i].Obj);
 					}
 					YieldDefault(1);
 					return false;
@@ -60,356 +60,356 @@ public partial class Game : MonoBehaviour
 
 				if (Menu.Begins("Crew"))
 				{
-					if (rc == "CrewBack")
+					if (buttonName == "CrewBack")
 					{
-						rd.TickerMenu.SetActive(true);
-						rd.CrewMenu.SetActive(false);
-						rd.MainMenu.SetActive(true);
+						game.TickerMenu.SetActive(true);
+						game.CrewMenu.SetActive(false);
+						game.MainMenu.SetActive(true);
 					}
 					if (Menu.Begins("CrewOut"))
 					{
 						if (Menu.Begins("CrewOutTab"))
-							rd.ChangeNotInCrewCategory(Menu.Trim());
+							game.ChangeNotInCrewCategory(Menu.Trim());
 					}
 					else if (Menu.Begins("CrewJoin"))
 					{
-						if (rc == "CrewJoinSearchCancel")
-							rd.SearchCrewCancel();
-						else if (rc == "CrewJoinSearchButton")
-							rd.StartCoroutine(rd.SearchCrew());
+						if (buttonName == "CrewJoinSearchCancel")
+							game.SearchCrewCancel();
+						else if (buttonName == "CrewJoinSearchButton")
+							game.StartCoroutine(game.SearchCrew());
 					}
 					else if (Menu.Begins("CrewCreate"))
 					{
-						if (rc == "CrewCreateIcon")
-							rd.CrewChooseIconMenu.SetActive(true);
-						else if (rc == "CrewCreateButton")
-							rd.StartCoroutine(rd.CrewCreate());
+						if (buttonName == "CrewCreateIcon")
+							game.CrewChooseIconMenu.SetActive(true);
+						else if (buttonName == "CrewCreateButton")
+							game.StartCoroutine(game.CrewCreate());
 					}
 					else if (Menu.Begins("CrewIn"))
 					{
 						if (Menu.Begins("CrewInTab"))
-							rd.ChangeInCrewCategory(Menu.Trim());
+							game.ChangeInCrewCategory(Menu.Trim());
 					}
 					else if (Menu.Begins("CrewMine"))
 					{
-						if (rc == "CrewMineLeave")
-							rd.CrewLeaveButtonEvent();
-						else if (rc == "CrewMineKick")
-							rd.CrewKickMenu.SetActive(true);
-						else if (rc == "CrewMineMotto")
+						if (buttonName == "CrewMineLeave")
+							game.CrewLeaveButtonEvent();
+						else if (buttonName == "CrewMineKick")
+							game.CrewKickMenu.SetActive(true);
+						else if (buttonName == "CrewMineMotto")
 						{
-							rd.CrewMottoMenu.SetActive(true);
-							rd.CrewMottoPrivacy.isOn = rd.YourCrew.IsPrivate;
-							rd.CrewMottoSubmitBox.text = rd.YourCrew.Motto;
+							game.CrewMottoMenu.SetActive(true);
+							game.CrewMottoPrivacy.isOn = game.YourCrew.IsPrivate;
+							game.CrewMottoSubmitBox.text = game.YourCrew.Motto;
 						}
-						else if (rc == "CrewMineInviteEmail")
+						else if (buttonName == "CrewMineInviteEmail")
 						{
-							qt = "Join my clan in " + App.Name;
-							qu = "Join my clan in " + App.Name + " with invite code " + Saver.Get("CrewInviteCode") +
+							subject = "Join my clan in " + App.Name;
+							body = "Join my clan in " + App.Name + " with invite code " + Saver.Get("CrewInviteCode") +
 								". It's free!\n";
-							qu = qu + Menus.GenerateAllLinks();
-							Menus.SendEmail(qt, qu);
+							body = body + Menus.GenerateAllLinks();
+							Menus.SendEmail(subject, body);
 						}
-						else if (rc == "CrewMineInviteText")
+						else if (buttonName == "CrewMineInviteText")
 							Menus.SendText("Join my clan in " + App.Name + " with invite code " +
 								Saver.Get("CrewInviteCode") + ". It's free! https://studio.example/" +
 								App.EvbebexURL + "/");
-						else if (rc == "CrewMineInviteTweet")
+						else if (buttonName == "CrewMineInviteTweet")
 							Menu.ShareTwitter("Join my clan in " + App.Name + " with invite code " +
 								Saver.Get("CrewInviteCode") + ". It's free! https://studio.example/" +
 								App.EvbebexURL + "/");
-						else if (rc == "CrewMineInviteShare")
+						else if (buttonName == "CrewMineInviteShare")
 							Menu.ShareFacebook("https://studio.example/" + App.EvbebexURL + "/");
 					}
-					else if (rc == "CrewChatSend")
+					else if (buttonName == "CrewChatSend")
 					{
 						// An empty input, or one made of a single space, ends the step without
 						// sending anything.
-						if (rd.CrewChatInput.text == string.Empty || rd.CrewChatInput.text == " ")
+						if (game.CrewChatInput.text == string.Empty || game.CrewChatInput.text == " ")
 							return false;
-						rd.StartCoroutine(rd.SendMessage());
+						game.StartCoroutine(game.SendMessage());
 					}
-					else if (rc == "CrewMottoSubmit")
-						rd.StartCoroutine(rd.CrewMottoSubmitExecute());
+					else if (buttonName == "CrewMottoSubmit")
+						game.StartCoroutine(game.CrewMottoSubmitExecute());
 				}
 				else if (Menu.Begins("Main"))
 				{
-					if (rc == "MainBuild")
+					if (buttonName == "MainBuild")
 					{
-						rd.BuildMenu.SetActive(true);
-						rd.MainMenu.SetActive(false);
+						game.BuildMenu.SetActive(true);
+						game.MainMenu.SetActive(false);
 					}
-					else if (rc == "MainPlay")
-						rd.ShowPlay();
-					else if (rc == "MainRate")
+					else if (buttonName == "MainPlay")
+						game.ShowPlay();
+					else if (buttonName == "MainRate")
 					{
 						Menu.Rate();
 						// RatedIt is saved so the rate prompt can be kept hidden later, and the
 						// button is hidden right away.
 						Saver.Set("RatedIt", true);
-						rd.MainRate.SetActive(false);
+						game.MainRate.SetActive(false);
 					}
-					else if (rc == "MainShop")
-						rd.ShowShop();
-					else if (rc == "MainSettings")
-						rd.ShowSettings();
-					else if (rc == "MainTeam")
+					else if (buttonName == "MainShop")
+						game.ShowShop();
+					else if (buttonName == "MainSettings")
+						game.ShowSettings();
+					else if (buttonName == "MainTeam")
 					{
-						rd.CrewMenu.SetActive(true);
-						rd.MainMenu.SetActive(false);
-						rd.TickerMenu.SetActive(false);
-						rd.StartCoroutine(rd.CheckCrew());
+						game.CrewMenu.SetActive(true);
+						game.MainMenu.SetActive(false);
+						game.TickerMenu.SetActive(false);
+						game.StartCoroutine(game.CheckCrew());
 						// Tutorial step 8 runs only for English.
 						if (Settings.Language == "English")
-							rd.Tutorial(8);
+							game.Tutorial(8);
 					}
-					else if (rc == "MainUpgrade")
+					else if (buttonName == "MainUpgrade")
 					{
-						rd.CharacterMenu.SetActive(true);
-						rd.StartCoroutine(rd.ShowCharacter(Saver.GetInt("YourCharacter")));
-						rd.MainMenu.SetActive(false);
+						game.CharacterMenu.SetActive(true);
+						game.StartCoroutine(game.ShowCharacter(Saver.GetInt("YourCharacter")));
+						game.MainMenu.SetActive(false);
 					}
 				}
 				else if (Menu.Begins("Settings"))
 				{
-					if (rc == "SettingsBack")
+					if (buttonName == "SettingsBack")
 					{
-						rd.SettingsMenu.SetActive(false);
-						rd.ReturnToMain();
+						game.SettingsMenu.SetActive(false);
+						game.ReturnToMain();
 					}
-					else if (rc == "SettingsLeftHanded")
-						rd.ToggleLeftHanded();
-					else if (rc == "SettingsHelp")
+					else if (buttonName == "SettingsLeftHanded")
+						game.ToggleLeftHanded();
+					else if (buttonName == "SettingsHelp")
 						Application.OpenURL("https://studio.example/" + App.EvbebexURL + "/support/");
-					else if (rc == "SettingsAchievements")
+					else if (buttonName == "SettingsAchievements")
 						Menu.ShowAchievements();
-					else if (rc == "SettingsLeaderboards")
+					else if (buttonName == "SettingsLeaderboards")
 						Menu.ShowLeaderboards();
-					else if (rc == "SettingsMusic")
+					else if (buttonName == "SettingsMusic")
 					{
 						// The music source follows the new mute state. ShowSettings is then called
 						// again so the settings screen redraws to match.
 						Menus.ToggleMusic();
 						if (Menus.MuteMusic)
-							rd.MusicSource.Stop();
+							game.MusicSource.Stop();
 						else
-							rd.MusicSource.Play();
-						rd.ShowSettings();
+							game.MusicSource.Play();
+						game.ShowSettings();
 					}
 				}
 				else if (Menu.Begins("More"))
 				{
 					// These are separate ifs, not else-ifs, but the names are distinct, so at most
 					// one of them runs.
-					if (rc == "MoreGunCrafter")
+					if (buttonName == "MoreGunCrafter")
 						Menu.MoreLinkOpen(6);
-					if (rc == "MoreMonsterCrafter")
+					if (buttonName == "MoreMonsterCrafter")
 						Menu.MoreLinkOpen(7);
-					if (rc == "MoreCivCrafter")
+					if (buttonName == "MoreCivCrafter")
 						Menu.MoreLinkOpen(4);
-					if (rc == "MoreShootingShowdown")
+					if (buttonName == "MoreShootingShowdown")
 						Menu.MoreLinkOpen(3);
-					if (rc == "MoreCivMiner")
+					if (buttonName == "MoreCivMiner")
 						Menu.MoreLinkOpen(5);
-					if (rc == "MoreSoccerShowdown")
+					if (buttonName == "MoreSoccerShowdown")
 						Menu.MoreLinkOpen(2);
 				}
 				else if (Menu.Begins("Play"))
 				{
-					if (rc == "PlayBack")
+					if (buttonName == "PlayBack")
 					{
-						rd.PlayMenu.SetActive(false);
-						rd.MainMenu.SetActive(true);
+						game.PlayMenu.SetActive(false);
+						game.MainMenu.SetActive(true);
 					}
-					else if (rc == "PlayRandom")
+					else if (buttonName == "PlayRandom")
 					{
-						rd.Skipping = false;
-						rd.StartCoroutine(rd.GetTrackReport("0"));
-						rd.TrackFromCode = false;
+						game.Skipping = false;
+						game.StartCoroutine(game.GetTrackReport("0"));
+						game.TrackFromCode = false;
 					}
-					else if (rc == "PlayCode")
+					else if (buttonName == "PlayCode")
 					{
-						rd.Skipping = false;
-						rd.StartCoroutine(rd.GetTrackReport(rd.PlayCodeInput.text));
-						rd.TrackFromCode = true;
+						game.Skipping = false;
+						game.StartCoroutine(game.GetTrackReport(game.PlayCodeInput.text));
+						game.TrackFromCode = true;
 					}
 				}
 				else if (Menu.Begins("GameOver"))
 				{
-					if (rc == "GameOverRateApprove")
+					if (buttonName == "GameOverRateApprove")
 					{
 						// Rating codes sent to TrackEvaluate are 1 to approve, 2 to disapprove and
 						// 3 to report.
-						qv = new WWWForm();
-						qv.AddField("DeviceID", Settings.DeviceID);
-						qv.AddField("TrackID", rd.ActiveTrackID.ToString());
-						qv.AddField("Rating", "1");
-						qw = new WWW("https://studio.example/System/" + App.SystemName + "/TrackEvaluate.php", qv);
-						rd.GameOverRateMenu.SetActive(false);
+						form = new WWWForm();
+						form.AddField("DeviceID", Settings.DeviceID);
+						form.AddField("TrackID", game.ActiveTrackID.ToString());
+						form.AddField("Rating", "1");
+						request = new WWW("https://studio.example/System/" + App.SystemName + "/TrackEvaluate.php", form);
+						game.GameOverRateMenu.SetActive(false);
 					}
-					else if (rc == "GameOverRateDisapprove")
+					else if (buttonName == "GameOverRateDisapprove")
 					{
-						qv = new WWWForm();
-						qv.AddField("DeviceID", Settings.DeviceID);
-						qv.AddField("TrackID", rd.ActiveTrackID.ToString());
-						qv.AddField("Rating", "2");
-						qw = new WWW("https://studio.example/System/" + App.SystemName + "/TrackEvaluate.php", qv);
-						rd.GameOverRateMenu.SetActive(false);
+						form = new WWWForm();
+						form.AddField("DeviceID", Settings.DeviceID);
+						form.AddField("TrackID", game.ActiveTrackID.ToString());
+						form.AddField("Rating", "2");
+						request = new WWW("https://studio.example/System/" + App.SystemName + "/TrackEvaluate.php", form);
+						game.GameOverRateMenu.SetActive(false);
 					}
-					else if (rc == "GameOverRateReport")
+					else if (buttonName == "GameOverRateReport")
 					{
-						qv = new WWWForm();
-						qv.AddField("DeviceID", Settings.DeviceID);
-						qv.AddField("TrackID", rd.ActiveTrackID.ToString());
-						qv.AddField("Rating", "3");
-						qw = new WWW("https://studio.example/System/" + App.SystemName + "/TrackEvaluate.php", qv);
-						rd.GameOverRateMenu.SetActive(false);
+						form = new WWWForm();
+						form.AddField("DeviceID", Settings.DeviceID);
+						form.AddField("TrackID", game.ActiveTrackID.ToString());
+						form.AddField("Rating", "3");
+						request = new WWW("https://studio.example/System/" + App.SystemName + "/TrackEvaluate.php", form);
+						game.GameOverRateMenu.SetActive(false);
 					}
-					else if (rc == "GameOverRetry")
+					else if (buttonName == "GameOverRetry")
 					{
-						rd.GameOverMenu.SetActive(false);
+						game.GameOverMenu.SetActive(false);
 						// TrackRestart and TrackReplay are both set before LoadGame(-1), which
 						// replays the same course.
-						rd.TrackRestart = true;
-						rd.TrackReplay = true;
-						rd.StartCoroutine(Menu.LoadGame(-1));
+						game.TrackRestart = true;
+						game.TrackReplay = true;
+						game.StartCoroutine(Menu.LoadGame(-1));
 					}
-					else if (rc == "GameOverNext")
+					else if (buttonName == "GameOverNext")
 					{
-						rd.Skipping = false;
-						rd.StartCoroutine(rd.GetTrackReport("0"));
+						game.Skipping = false;
+						game.StartCoroutine(game.GetTrackReport("0"));
 					}
-					else if (rc == "GameOverBack")
+					else if (buttonName == "GameOverBack")
 					{
 						// Games started from a code carry no streak, so they skip the warning.
-						if (Settings.Language == "English" && !rd.TrackFromCode)
+						if (Settings.Language == "English" && !game.TrackFromCode)
 							Menu.Popup("Are you sure you want to quit? You will lose your win streak!",
-								rd.AreYouSureQuit);
+								game.AreYouSureQuit);
 						else
-							rd.StartCoroutine(Menu.LoadGame(0));
+							game.StartCoroutine(Menu.LoadGame(0));
 					}
-					else if (rc == "GameOverShare")
+					else if (buttonName == "GameOverShare")
 					{
 						// YourPlace counts from 0, so 0 to 2 are the podium places. Anything else
 						// shares the generic text.
-						if (rd.YourPlace >= 3)
-							return Yield(3, rd.StartCoroutine(rd.TakeScreen()));
-						if (rd.YourPlace == 0)
-							qx = "1st Place";
-						else if (rd.YourPlace == 1)
-							qx = "2nd Place";
-						else if (rd.YourPlace == 2)
-							qx = "3rd Place";
-						return Yield(2, rd.StartCoroutine(rd.TakeScreen()));
+						if (game.YourPlace >= 3)
+							return Yield(3, game.StartCoroutine(game.TakeScreen()));
+						if (game.YourPlace == 0)
+							placeText = "1st Place";
+						else if (game.YourPlace == 1)
+							placeText = "2nd Place";
+						else if (game.YourPlace == 2)
+							placeText = "3rd Place";
+						return Yield(2, game.StartCoroutine(game.TakeScreen()));
 					}
-					else if (rc == "GameOverBonusVideo")
+					else if (buttonName == "GameOverBonusVideo")
 						Menu.RunVideo();
-					else if (rc == "GameOverBonusExit")
+					else if (buttonName == "GameOverBonusExit")
 					{
 					}
 				}
 				else if (Menu.Begins("Build"))
 				{
-					if (rc == "BuildFace")
+					if (buttonName == "BuildFace")
 					{
-						rd.ShowDrawFace();
-						rd.BuildMenu.SetActive(false);
-						rd.TickerMenu.SetActive(false);
+						game.ShowDrawFace();
+						game.BuildMenu.SetActive(false);
+						game.TickerMenu.SetActive(false);
 					}
-					else if (rc == "BuildTrack")
+					else if (buttonName == "BuildTrack")
 					{
-						rd.ShowSlots();
-						rd.BuildMenu.SetActive(false);
+						game.ShowSlots();
+						game.BuildMenu.SetActive(false);
 					}
-					else if (rc == "BuildBack")
+					else if (buttonName == "BuildBack")
 					{
-						rd.BuildMenu.SetActive(false);
-						rd.MainMenu.SetActive(true);
+						game.BuildMenu.SetActive(false);
+						game.MainMenu.SetActive(true);
 					}
 				}
 				else if (Menu.Begins("Slots"))
 				{
 					if (Menu.Begins("SlotsSlot"))
 					{
-						qy = Menu.Trim();
+						slot = Menu.Trim();
 						// Slot 0 is always open. Any other slot needs its purchased flag
 						// "Slot<n>".
-						if (qy == 0 || Saver.GetBoolean("Slot" + qy.ToString()))
+						if (slot == 0 || Saver.GetBoolean("Slot" + slot.ToString()))
 						{
-							rd.VisibleSlot = Menu.Trim();
+							game.VisibleSlot = Menu.Trim();
 							// A slot with no saved TrackData is new and opens straight in the
 							// editor. A slot with saved data opens its info panel.
-							if (Saver.Get("TrackData" + rd.VisibleSlot.ToString()) == string.Empty)
+							if (Saver.Get("TrackData" + game.VisibleSlot.ToString()) == string.Empty)
 							{
-								rd.ShowBuildTrack(rd.VisibleSlot);
-								rd.TickerMenu.SetActive(false);
-								rd.SlotsMenu.SetActive(false);
+								game.ShowBuildTrack(game.VisibleSlot);
+								game.TickerMenu.SetActive(false);
+								game.SlotsMenu.SetActive(false);
 							}
 							else
-								rd.ShowSlotsInfo();
+								game.ShowSlotsInfo();
 						}
-						else if (rd.EnoughGold(rd.SlotCosts[qy]))
+						else if (game.EnoughGold(game.SlotCosts[slot]))
 						{
-							Saver.Set("Slot" + qy.ToString(), true);
+							Saver.Set("Slot" + slot.ToString(), true);
 							Saver.Save();
-							rd.ShowSlots();
+							game.ShowSlots();
 						}
 					}
-					else if (rc == "SlotsInfoEditName")
+					else if (buttonName == "SlotsInfoEditName")
 					{
-						rd.CheckTrackReportInput();
-						rd.TrackReportInput.Select();
+						game.CheckTrackReportInput();
+						game.TrackReportInput.Select();
 					}
-					else if (rc == "SlotsBack")
+					else if (buttonName == "SlotsBack")
 					{
-						rd.BuildMenu.SetActive(true);
-						rd.SlotsMenu.SetActive(false);
+						game.BuildMenu.SetActive(true);
+						game.SlotsMenu.SetActive(false);
 					}
-					else if (rc == "SlotsInfoDelete")
+					else if (buttonName == "SlotsInfoDelete")
 					{
-						Menu.Popup(Loc.L("UnlockSure"), rd.DeleteSlot);
+						Menu.Popup(Loc.L("UnlockSure"), game.DeleteSlot);
 					}
-					else if (rc == "SlotsInfoPlay")
+					else if (buttonName == "SlotsInfoPlay")
 					{
 						// Every way out of the info panel saves the typed name first, so the name
 						// survives whichever button is used.
-						Saver.Set("TrackName" + rd.VisibleSlot.ToString(), rd.TrackReportInput.text);
+						Saver.Set("TrackName" + game.VisibleSlot.ToString(), game.TrackReportInput.text);
 						Saver.Save();
-						rd.SlotsMenu.SetActive(false);
-						rd.ActiveTrackData = Saver.Get("TrackData" + rd.VisibleSlot);
+						game.SlotsMenu.SetActive(false);
+						game.ActiveTrackData = Saver.Get("TrackData" + game.VisibleSlot);
 						// Mode -2 plays the slot's own course. The pause menu checks for -2 to
 						// hide reporting and skipping.
-						rd.StartCoroutine(Menu.LoadGame(-2));
+						game.StartCoroutine(Menu.LoadGame(-2));
 					}
-					else if (rc == "SlotsInfoEdit")
+					else if (buttonName == "SlotsInfoEdit")
 					{
-						Saver.Set("TrackName" + rd.VisibleSlot.ToString(), rd.TrackReportInput.text);
+						Saver.Set("TrackName" + game.VisibleSlot.ToString(), game.TrackReportInput.text);
 						Saver.Save();
-						rd.ShowBuildTrack(rd.VisibleSlot);
-						rd.TickerMenu.SetActive(false);
-						rd.SlotsMenu.SetActive(false);
+						game.ShowBuildTrack(game.VisibleSlot);
+						game.TickerMenu.SetActive(false);
+						game.SlotsMenu.SetActive(false);
 					}
-					else if (rc == "SlotsInfoShare")
+					else if (buttonName == "SlotsInfoShare")
 					{
-						rd.BuildTrackFromSave(Saver.Get("TrackData" + rd.VisibleSlot.ToString()));
-						return Yield(4, rd.StartCoroutine(rd.TakeScreen()));
+						game.BuildTrackFromSave(Saver.Get("TrackData" + game.VisibleSlot.ToString()));
+						return Yield(4, game.StartCoroutine(game.TakeScreen()));
 					}
-					else if (rc == "SlotsInfoUpload")
+					else if (buttonName == "SlotsInfoUpload")
 					{
-						Saver.Set("TrackName" + rd.VisibleSlot.ToString(), rd.TrackReportInput.text);
+						Saver.Set("TrackName" + game.VisibleSlot.ToString(), game.TrackReportInput.text);
 						Saver.Save();
 						// Uploading is allowed only after the course has been beaten, which is
 						// marked by TrackCleared<n>. The steps go in order across presses: the
 						// first press marks the course as named and focuses the name field, the
 						// next shows the one-time warning in English, and only a later press calls
 						// ReportTrack.
-						if (Saver.GetBoolean("TrackCleared" + rd.VisibleSlot.ToString()))
+						if (Saver.GetBoolean("TrackCleared" + game.VisibleSlot.ToString()))
 						{
-							if (!Saver.GetBoolean("TrackNamed" + rd.VisibleSlot.ToString()))
+							if (!Saver.GetBoolean("TrackNamed" + game.VisibleSlot.ToString()))
 							{
-								Saver.Set("TrackNamed" + rd.VisibleSlot.ToString(), true);
+								Saver.Set("TrackNamed" + game.VisibleSlot.ToString(), true);
 								Saver.Save();
-								rd.TrackReportInput.Select();
+								game.TrackReportInput.Select();
 							}
 							else if (Settings.Language == "English" &&
 									 !Saver.GetBoolean("SeenUploadWarning"))
@@ -420,270 +420,270 @@ public partial class Game : MonoBehaviour
 									"You will no longer be able to edit the track once it has been uploaded");
 							}
 							else
-								rd.StartCoroutine(rd.UploadTrack());
+								game.StartCoroutine(game.UploadTrack());
 						}
 						else
 							Menu.Popup(Loc.L("You must play and beat your track in order to upload"));
 					}
-					else if (rc == "SlotsInfoBack")
+					else if (buttonName == "SlotsInfoBack")
 					{
-						Saver.Set("TrackName" + rd.VisibleSlot.ToString(), rd.TrackReportInput.text);
+						Saver.Set("TrackName" + game.VisibleSlot.ToString(), game.TrackReportInput.text);
 						Saver.Save();
-						rd.SlotsInfoMenu.SetActive(false);
+						game.SlotsInfoMenu.SetActive(false);
 					}
 				}
 				else if (Menu.Begins("Track"))
 				{
-					if (rc == "TrackFlashingConfirm")
+					if (buttonName == "TrackFlashingConfirm")
 					{
-						rd.Tutorial(0);
-						rd.StopFlashingPiece();
+						game.Tutorial(0);
+						game.StopFlashingPiece();
 					}
-					else if (rc == "TrackFlashingDelete")
+					else if (buttonName == "TrackFlashingDelete")
 					{
-						qz = 0;
+						i = 0;
 						// Only the piece whose object is the flashing holder is removed. The break
 						// after RemoveAt stops the loop before the shifted indices are read.
 						// ObjectsCreated goes down by one here so it keeps matching the list.
-						for (; qz < rd.BuildTrackCreatedObjects.Count; qz++)
-							if (rd.FlashingMeshes != null && (bool)rd.FlashingMeshes[0] &&
-								rd.BuildTrackCreatedObjects[qz].Obj == rd.FlashingHolder.gameObject)
+						for (; i < game.BuildTrackCreatedObjects.Count; i++)
+							if (game.FlashingMeshes != null && (bool)game.FlashingMeshes[0] &&
+								game.BuildTrackCreatedObjects[i].Obj == game.FlashingHolder.gameObject)
 							{
-								Destroy(rd.BuildTrackCreatedObjects[qz].Obj);
-								rd.BuildTrackCreatedObjects.RemoveAt(qz);
-								rd.ObjectsCreated = rd.ObjectsCreated - 1;
-								rd.StopFlashingPiece();
-								rd.ReorderObjects();
+								Destroy(game.BuildTrackCreatedObjects[i].Obj);
+								game.BuildTrackCreatedObjects.RemoveAt(i);
+								game.ObjectsCreated = game.ObjectsCreated - 1;
+								game.StopFlashingPiece();
+								game.ReorderObjects();
 								break;
 							}
 					}
-					else if (rc == "TrackObject")
-						rd.StartCoroutine(rd.ShowTrackObjectsTab(rd.LastObjectsTab));
-					else if (rc == "TrackObjectsBack")
-						rd.TrackObjectsMenu.SetActive(false);
-					else if (rc == "TrackBack")
+					else if (buttonName == "TrackObject")
+						game.StartCoroutine(game.ShowTrackObjectsTab(game.LastObjectsTab));
+					else if (buttonName == "TrackObjectsBack")
+						game.TrackObjectsMenu.SetActive(false);
+					else if (buttonName == "TrackBack")
 					{
-						ra = new Vector2();
-						rb = new Vector2();
-						qz = 0;
+						startPos = new Vector2();
+						endPos = new Vector2();
+						i = 0;
 						// If there are several objects on layer 12 or layer 13, the last one in
 						// the list wins.
-						for (; qz < rd.BuildTrackCreatedObjects.Count; qz++)
-							if (rd.BuildTrackCreatedObjects[qz].Obj.layer == 12)
-								ra = new Vector2(rd.BuildTrackCreatedObjects[qz].Obj.transform.position.x,
-									rd.BuildTrackCreatedObjects[qz].Obj.transform.position.y);
-							else if (rd.BuildTrackCreatedObjects[qz].Obj.layer == 13)
-								rb = new Vector2(rd.BuildTrackCreatedObjects[qz].Obj.transform.position.x,
-									rd.BuildTrackCreatedObjects[qz].Obj.transform.position.y);
+						for (; i < game.BuildTrackCreatedObjects.Count; i++)
+							if (game.BuildTrackCreatedObjects[i].Obj.layer == 12)
+								startPos = new Vector2(game.BuildTrackCreatedObjects[i].Obj.transform.position.x,
+									game.BuildTrackCreatedObjects[i].Obj.transform.position.y);
+							else if (game.BuildTrackCreatedObjects[i].Obj.layer == 13)
+								endPos = new Vector2(game.BuildTrackCreatedObjects[i].Obj.transform.position.x,
+									game.BuildTrackCreatedObjects[i].Obj.transform.position.y);
 						// The course is saved before the editor closes. The slots view is then
 						// rebuilt with the info panel open on the same slot.
-						rd.SaveTrackData();
-						rd.ExitTrackBuild();
-						rd.ShowSlots();
-						rd.ShowSlotsInfo();
+						game.SaveTrackData();
+						game.ExitTrackBuild();
+						game.ShowSlots();
+						game.ShowSlotsInfo();
 					}
 					else if (Menu.Begins("TrackObjectsTab"))
-						rd.StartCoroutine(rd.ShowTrackObjectsTab(Menu.Trim()));
+						game.StartCoroutine(game.ShowTrackObjectsTab(Menu.Trim()));
 				}
 				else if (Menu.Begins("Draw"))
 				{
-					if (rc == "DrawBack")
+					if (buttonName == "DrawBack")
 					{
-						rd.BuildMenu.SetActive(true);
-						rd.TickerMenu.SetActive(true);
+						game.BuildMenu.SetActive(true);
+						game.TickerMenu.SetActive(true);
 					}
 				}
 				else if (Menu.Begins("Character"))
 				{
-					if (rc == "CharacterBack")
+					if (buttonName == "CharacterBack")
 					{
 						// Stopping by name affects only a coroutine that was started by the name
 						// "CheckVideoCache".
-						rd.StopCoroutine("CheckVideoCache");
-						rd.ReturnToMain();
-						rd.CharacterMenu.SetActive(false);
+						game.StopCoroutine("CheckVideoCache");
+						game.ReturnToMain();
+						game.CharacterMenu.SetActive(false);
 					}
-					else if (rc == "CharacterUnlock")
+					else if (buttonName == "CharacterUnlock")
 					{
 						print("00000000");
 						// Characters with video unlocks left are unlocked by video. Otherwise gold
 						// is spent and the "C<n>" flag is saved.
-						if (rd.CharacterVideoUnlocks[rd.VisibleCharacter] > 0)
+						if (game.CharacterVideoUnlocks[game.VisibleCharacter] > 0)
 						{
 							print("111111111");
 							Menu.RunVideo();
 						}
-						else if (rd.EnoughGold(rd.CharacterCosts[rd.VisibleCharacter]))
+						else if (game.EnoughGold(game.CharacterCosts[game.VisibleCharacter]))
 						{
-							Saver.Set("C" + rd.VisibleCharacter.ToString(), true);
+							Saver.Set("C" + game.VisibleCharacter.ToString(), true);
 							Saver.Save();
-							rd.StartCoroutine(rd.ShowCharacter(rd.VisibleCharacter));
+							game.StartCoroutine(game.ShowCharacter(game.VisibleCharacter));
 						}
 					}
 					else if (Menu.Begins("CharacterButton"))
-						rd.StartCoroutine(rd.ShowCharacter(Menu.Trim()));
+						game.StartCoroutine(game.ShowCharacter(Menu.Trim()));
 				}
 				else if (Menu.Begins("Shop"))
 				{
-					if (rc == "ShopVideo")
+					if (buttonName == "ShopVideo")
 					{
 					}
-					else if (rc == "ShopDoubler")
+					else if (buttonName == "ShopDoubler")
 						Menu.Purchase("doubler");
 					else if (Menu.Begins("ShopIAP"))
 						Menu.Purchase("diamonds" + Menu.Trim());
-					else if (rc == "ShopRestore")
+					else if (buttonName == "ShopRestore")
 						Menu.Restore();
-					else if (rc == "ShopFacebook")
+					else if (buttonName == "ShopFacebook")
 					{
 						// The in-memory flag stops a second reward of 20 within this session.
 						// SharedFacebook keeps the record across sessions.
-						if (rd.FacebookButtonOnce == false)
+						if (game.FacebookButtonOnce == false)
 						{
-							rd.FacebookButtonOnce = true;
+							game.FacebookButtonOnce = true;
 							Saver.Set("SharedFacebook", true);
-							rd.AddCurrency(20);
-							rd.ShopFacebook.SetActive(false);
+							game.AddCurrency(20);
+							game.ShopFacebook.SetActive(false);
 							Application.OpenURL("http://facebook.com/examplestudio");
 						}
 					}
-					else if (rc == "ShopTwitter")
+					else if (buttonName == "ShopTwitter")
 					{
 						// Same as the Facebook reward: 20 currency once, with the flag in memory
 						// and the saved SharedTwitter flag.
-						if (rd.TwitterButtonOnce == false)
+						if (game.TwitterButtonOnce == false)
 						{
-							rd.TwitterButtonOnce = true;
+							game.TwitterButtonOnce = true;
 							Saver.Set("SharedTwitter", true);
-							rd.AddCurrency(20);
-							rd.ShopTwitter.SetActive(false);
+							game.AddCurrency(20);
+							game.ShopTwitter.SetActive(false);
 							Application.OpenURL("http://twitter.com/examplestudio");
 						}
 					}
-					else if (rc == "ShopBack")
-						rd.ShopMenu.SetActive(false);
+					else if (buttonName == "ShopBack")
+						game.ShopMenu.SetActive(false);
 				}
 				else if (Menu.Begins("InGame"))
 				{
-					if (rc == "InGamePause")
+					if (buttonName == "InGamePause")
 					{
-						rd.PauseMenu.SetActive(true);
-						rd.TickerMenu.SetActive(true);
+						game.PauseMenu.SetActive(true);
+						game.TickerMenu.SetActive(true);
 						// Reporting is not offered while playing the slot's own course in mode -2.
 						if (Menus.GameMode != -2)
 						{
-							rd.IntroMenu.SetActive(true);
-							rd.IntroReportButton.gameObject.SetActive(true);
-							if (rd.ReportedThisTrack)
-								rd.IntroReportButton.interactable = false;
+							game.IntroMenu.SetActive(true);
+							game.IntroReportButton.gameObject.SetActive(true);
+							if (game.ReportedThisTrack)
+								game.IntroReportButton.interactable = false;
 							else
-								rd.IntroReportButton.interactable = true;
+								game.IntroReportButton.interactable = true;
 						}
 						// Skipping is offered only for random matches outside mode -2. The cost
 						// shown uses the same formula that PauseSkip checks. For example, Skips 3
 						// with a SkipCostScalar of 10 gives 30.
-						if (!rd.TrackFromCode && Menus.GameMode != -2)
+						if (!game.TrackFromCode && Menus.GameMode != -2)
 						{
-							rd.PauseSkip.SetActive(true);
-							rd.PauseSkipCost.text =
-								Mathf.Round(rd.Skips * Menus.Tune("SkipCostScalar")).ToString();
+							game.PauseSkip.SetActive(true);
+							game.PauseSkipCost.text =
+								Mathf.Round(game.Skips * Menus.Tune("SkipCostScalar")).ToString();
 						}
 						else
-							rd.PauseSkip.SetActive(false);
+							game.PauseSkip.SetActive(false);
 					}
 				}
-				else if (rc == "IntroReport")
+				else if (buttonName == "IntroReport")
 				{
 					// The button is disabled and ReportedThisTrack is set, so the pause menu keeps
 					// it disabled and the course can be reported only once.
-					rd.IntroReportButton.interactable = false;
-					rd.ReportedThisTrack = true;
-					qv = new WWWForm();
-					qv.AddField("DeviceID", Settings.DeviceID);
-					qv.AddField("TrackID", rd.ActiveTrackID.ToString());
-					qv.AddField("Rating", "3");
-					qw = new WWW("https://studio.example/System/" + App.SystemName + "/TrackEvaluate.php", qv);
+					game.IntroReportButton.interactable = false;
+					game.ReportedThisTrack = true;
+					form = new WWWForm();
+					form.AddField("DeviceID", Settings.DeviceID);
+					form.AddField("TrackID", game.ActiveTrackID.ToString());
+					form.AddField("Rating", "3");
+					request = new WWW("https://studio.example/System/" + App.SystemName + "/TrackEvaluate.php", form);
 				}
 				else if (Menu.Begins("Pause"))
 				{
-					if (rc == "PauseResume")
+					if (buttonName == "PauseResume")
 					{
-						rd.PauseMenu.SetActive(false);
-						rd.TickerMenu.SetActive(false);
-						rd.IntroMenu.SetActive(false);
+						game.PauseMenu.SetActive(false);
+						game.TickerMenu.SetActive(false);
+						game.IntroMenu.SetActive(false);
 					}
-					else if (rc == "PauseRestart")
+					else if (buttonName == "PauseRestart")
 					{
-						rd.TrackRestart = true;
-						rd.StartCoroutine(Menu.LoadGame(Menus.GameMode));
+						game.TrackRestart = true;
+						game.StartCoroutine(Menu.LoadGame(Menus.GameMode));
 					}
-					else if (rc == "PauseSkip")
+					else if (buttonName == "PauseSkip")
 					{
 						// The check reads the balance only. If the balance is too low, the popup
 						// leads to the store.
-						if (Saver.GetInt("Currency") < Mathf.Round(rd.Skips * Menus.Tune("SkipCostScalar")))
+						if (Saver.GetInt("Currency") < Mathf.Round(game.Skips * Menus.Tune("SkipCostScalar")))
 							Menu.Popup(Loc.L("NotEnough") + ". " + Loc.L("GetMoreNow"),
-								rd.NotEnoughStore);
+								game.NotEnoughStore);
 						else
 						{
-							rd.Skipping = true;
-							rd.StartCoroutine(rd.GetTrackReport("0"));
+							game.Skipping = true;
+							game.StartCoroutine(game.GetTrackReport("0"));
 						}
 					}
-					else if (rc == "PauseQuit")
+					else if (buttonName == "PauseQuit")
 					{
 						// The warning appears only when there is a streak to lose. Otherwise the
 						// menus close and the game loads mode 0.
 						if (Settings.Language == "English" && Menus.GameMode != -2 && Saver.GetInt("Streak") > 0 &&
-							!rd.TrackFromCode)
+							!game.TrackFromCode)
 							Menu.Popup("Are you sure you want to quit? You will lose your win streak!",
-								rd.AreYouSureQuit);
+								game.AreYouSureQuit);
 						else
 						{
-							rd.PauseMenu.SetActive(false);
-							rd.TickerMenu.SetActive(false);
-							rd.IntroMenu.SetActive(false);
-							rd.StartCoroutine(Menu.LoadGame(0));
+							game.PauseMenu.SetActive(false);
+							game.TickerMenu.SetActive(false);
+							game.IntroMenu.SetActive(false);
+							game.StartCoroutine(Menu.LoadGame(0));
 						}
 					}
 				}
 				else if (Menu.Begins("Profile"))
 				{
-					if (rc == "ProfileBack")
-						rd.ProfileMenu.SetActive(false);
-					else if (rc == "ProfileLeaderboards")
+					if (buttonName == "ProfileBack")
+						game.ProfileMenu.SetActive(false);
+					else if (buttonName == "ProfileLeaderboards")
 						Menu.ShowLeaderboards();
-					else if (rc == "ProfileAchievements")
+					else if (buttonName == "ProfileAchievements")
 						Menu.ShowAchievements();
-					else if (rc == "ProfileMusic")
+					else if (buttonName == "ProfileMusic")
 						Saver.Set("MuteMusic", !Saver.GetBoolean("MuteMusic"));
-					else if (rc == "ProfileSound")
+					else if (buttonName == "ProfileSound")
 						Saver.Set("MuteSound", !Saver.GetBoolean("MuteSound"));
-					else if (rc == "ProfileName")
+					else if (buttonName == "ProfileName")
 						Menu.Login();
-					else if (rc == "ProfileHelp")
+					else if (buttonName == "ProfileHelp")
 						Application.OpenURL("https://studio.example/" + App.EvbebexURL + "/support/");
-					else if (rc == "ProfileMoreFootballShowdown2015")
+					else if (buttonName == "ProfileMoreFootballShowdown2015")
 						Menu.MoreLink("More0");
-					else if (rc == "ProfileMoreBasketballShowdown2015")
+					else if (buttonName == "ProfileMoreBasketballShowdown2015")
 						Menu.MoreLink("More1");
-					else if (rc == "ProfileMoreSoccerShowdown2015")
+					else if (buttonName == "ProfileMoreSoccerShowdown2015")
 						Menu.MoreLink("More2");
-					else if (rc == "ProfileMoreShootingShowdown2")
+					else if (buttonName == "ProfileMoreShootingShowdown2")
 						Menu.MoreLink("More3");
-					else if (rc == "ProfileMoreCivCrafter")
+					else if (buttonName == "ProfileMoreCivCrafter")
 						Menu.MoreLink("More4");
-					else if (rc == "ProfileMoreCivMiner")
+					else if (buttonName == "ProfileMoreCivMiner")
 						Menu.MoreLink("More5");
-					else if (rc == "ProfileMoreGuncrafter")
+					else if (buttonName == "ProfileMoreGuncrafter")
 						Menu.MoreLink("More6");
-					else if (rc == "ProfileMoreMonsterCrafter")
+					else if (buttonName == "ProfileMoreMonsterCrafter")
 						Menu.MoreLink("More7");
-					else if (rc == "ProfileMoreFootballClicker")
+					else if (buttonName == "ProfileMoreFootballClicker")
 						Menu.MoreLink("More8");
-					else if (rc == "ProfileMoreSoccerClicker")
+					else if (buttonName == "ProfileMoreSoccerClicker")
 						Menu.MoreLink("More9");
-					else if (rc == "ProfileMoreBasketballClicker")
+					else if (buttonName == "ProfileMoreBasketballClicker")
 						Menu.MoreLink("More10");
 				}
 

@@ -872,7 +872,7 @@ public partial class Game : MonoBehaviour
 	}
 	public virtual IEnumerator FinishCourse()
 	{
-		return new q(this).GetEnumerator();
+		return new FinishCourseRoutine(this).GetEnumerator();
 	}
 	public virtual IEnumerator GetTrackReport(string Code)
 	{
@@ -884,22 +884,22 @@ public partial class Game : MonoBehaviour
 	}
 	public virtual IEnumerator ShowTrackObjectsTab(int Index)
 	{
-		return new v(Index, this).GetEnumerator();
+		return new ShowTrackObjectsTabRoutine(Index, this).GetEnumerator();
 	}
 	public virtual IEnumerator UploadTrack()
 	{
-		return new t(this).GetEnumerator();
+		return new UploadTrackRoutine(this).GetEnumerator();
 	}
 	public virtual IEnumerator ShowCharacter(int Index)
 	{
-		return new ae(Index, this).GetEnumerator();
+		return new ShowCharacterRoutine(Index, this).GetEnumerator();
 	}
 	public virtual IEnumerator CheckVideoCache()
 	{
-		return new ag(this).GetEnumerator();
+		return new CheckVideoCacheRoutine(this).GetEnumerator();
 	}
 	public virtual IEnumerator CrewBoards(int Board)
 	{
-		return new bn(Board, this).GetEnumerator();
+		return new CrewBoardsRoutine(Board, this).GetEnumerator();
 	}
 }

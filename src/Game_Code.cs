@@ -6,13 +6,13 @@ using UnityEngine;
 
 public partial class Game : MonoBehaviour
 {
-	internal sealed partial class bn : Boo.Lang.GenericGenerator<WWW>
+	internal sealed partial class CrewBoardsRoutine : Boo.Lang.GenericGenerator<WWW>
 	{
 		internal int boardIndex;
 
 		internal Game game;
 
-		public bn(int List, Game self_)
+		public CrewBoardsRoutine(int List, Game self_)
 		{
 			boardIndex = List;
 			game = self_;
@@ -20,11 +20,11 @@ public partial class Game : MonoBehaviour
 
 		public override IEnumerator<WWW> GetEnumerator()
 		{
-			return new bo(boardIndex, game);
+			return new Enumerator(boardIndex, game);
 		}
 
 		[Serializable]
-		internal sealed class bo : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+		internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
 		{
 			internal int index;
 
@@ -44,7 +44,7 @@ public partial class Game : MonoBehaviour
 
 			internal Game game;
 
-			public bo(int List, Game self_)
+			public Enumerator(int List, Game self_)
 			{
 				boardIndex = List;
 				game = self_;
@@ -170,22 +170,22 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class bp : Boo.Lang.GenericGenerator<WWW>
+	internal sealed class CrewMottoSubmitRoutine : Boo.Lang.GenericGenerator<WWW>
 	{
 		internal Game game;
 
-		public bp(Game self_)
+		public CrewMottoSubmitRoutine(Game self_)
 		{
 			game = self_;
 		}
 
 		public override IEnumerator<WWW> GetEnumerator()
 		{
-			return new bq(game);
+			return new Enumerator(game);
 		}
 
 		[Serializable]
-		internal sealed class bq : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+		internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
 		{
 			internal WWWForm form;
 
@@ -201,7 +201,7 @@ public partial class Game : MonoBehaviour
 
 			internal Game game;
 
-			public bq(Game self_)
+			public Enumerator(Game self_)
 			{
 				game = self_;
 			}
@@ -253,26 +253,26 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class br : Boo.Lang.GenericGenerator<object>
+	internal sealed class StoreRatePressedRoutine : Boo.Lang.GenericGenerator<object>
 	{
 		internal Game game;
 
-		public br(Game self_)
+		public StoreRatePressedRoutine(Game self_)
 		{
 			game = self_;
 		}
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new bs(game);
+			return new Enumerator(game);
 		}
 
 		[Serializable]
-		internal sealed class bs : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			internal Game game;
 
-			public bs(Game self_)
+			public Enumerator(Game self_)
 			{
 				game = self_;
 			}
@@ -307,26 +307,26 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class bt : Boo.Lang.GenericGenerator<object>
+	internal sealed class StoreFacebookPressedRoutine : Boo.Lang.GenericGenerator<object>
 	{
 		internal Game game;
 
-		public bt(Game self_)
+		public StoreFacebookPressedRoutine(Game self_)
 		{
 			game = self_;
 		}
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new bu(game);
+			return new Enumerator(game);
 		}
 
 		[Serializable]
-		internal sealed class bu : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			internal Game game;
 
-			public bu(Game self_)
+			public Enumerator(Game self_)
 			{
 				game = self_;
 			}
@@ -363,26 +363,26 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class bv : Boo.Lang.GenericGenerator<object>
+	internal sealed class StoreTwitterPressedRoutine : Boo.Lang.GenericGenerator<object>
 	{
 		internal Game game;
 
-		public bv(Game self_)
+		public StoreTwitterPressedRoutine(Game self_)
 		{
 			game = self_;
 		}
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new bw(game);
+			return new Enumerator(game);
 		}
 
 		[Serializable]
-		internal sealed class bw : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			internal Game game;
 
-			public bw(Game self_)
+			public Enumerator(Game self_)
 			{
 				game = self_;
 			}
@@ -417,52 +417,52 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed partial class ca : Boo.Lang.GenericGenerator<Coroutine>
+	internal sealed partial class ButtonWasPressedRoutine : Boo.Lang.GenericGenerator<Coroutine>
 	{
-		internal string qr;
+		internal string buttonName;
 
-		internal Game qs;
+		internal Game game;
 
-		public ca(string Name, Game self_)
+		public ButtonWasPressedRoutine(string Name, Game self_)
 		{
-			qr = Name;
-			qs = self_;
+			buttonName = Name;
+			game = self_;
 		}
 
 		public override IEnumerator<Coroutine> GetEnumerator()
 		{
-			return new cb(qr, qs);
+			return new Enumerator(buttonName, game);
 		}
 
 		[Serializable]
-		internal sealed partial class cb : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
 		{
-			internal string qt;
+			internal string subject;
 
-			internal string qu;
+			internal string body;
 
-			internal WWWForm qv;
+			internal WWWForm form;
 
-			internal WWW qw;
+			internal WWW request;
 
-			internal string qx;
+			internal string placeText;
 
-			internal int qy;
+			internal int slot;
 
-			internal int qz;
+			internal int i;
 
-			internal Vector2 ra;
+			internal Vector2 startPos;
 
-			internal Vector2 rb;
+			internal Vector2 endPos;
 
-			internal string rc;
+			internal string buttonName;
 
-			internal Game rd;
+			internal Game game;
 
-			public cb(string Name, Game self_)
+			public Enumerator(string Name, Game self_)
 			{
-				rc = Name;
-				rd = self_;
+				buttonName = Name;
+				game = self_;
 			}
 		}
 	}

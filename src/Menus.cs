@@ -127,7 +127,7 @@ public class Menus : MonoBehaviour
 	/// <summary>
 	/// Each button passes its own index to the callback.
 	/// </summary>
-	public static void AddButtonListener(Button Butt, CompilerGenerated.gr Callback, int Index)
+	public static void AddButtonListener(Button Butt, CompilerGenerated.IndexCallback Callback, int Index)
 	{
 		Game.CallbackClosure Closure = new Game.CallbackClosure();
 		Closure.callback = Callback;
