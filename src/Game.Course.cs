@@ -482,7 +482,7 @@ public partial class Game : MonoBehaviour
             yield return new UnityEngine.WaitForSeconds((float)1.5f);
             CareerEarned += 14 * TimeEarned;
             WeeklyEarned += 14 * TimeEarned;
-            float Subt = default(float);
+            float Subt = 0;
             if (Menus.GameMode == 0)
             {
                 Subt = ActiveTrackBestTimeHolder[0] - MyCompletionTime;

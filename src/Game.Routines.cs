@@ -73,14 +73,14 @@ public partial class Game : MonoBehaviour
 						if (Menus.GameMode == -2 && !Menus.LoadingGame)
 						{
 							// The key is per slot. Example: slot 2 gives "TrackCleared2".
-							Saver.Set(RuntimeServices.op_Addition("TrackCleared", game.VisibleSlot.ToString()), true);
+							Saver.Set("TrackCleared" + game.VisibleSlot.ToString(), true);
 							Saver.Save();
 							game.StartCoroutine(Menu.LoadGame(0));
 						}
 						else
 						{
 							game.GameOverTimesTrackName.text = game.ActiveTrackName;
-							game.GameOverTimesTrackCode.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Loc.L("Share Code"), ": "), game.ActiveTrackInviteCode);
+							game.GameOverTimesTrackCode.text = Loc.L("Share Code") + ": " + game.ActiveTrackInviteCode;
 							game.YourPlace = 3;
 							// Place is the first of three record slots that is empty (time 0) or
 							// slower than this run; 3 means no placing. Example: records 30, 40, 0
@@ -135,7 +135,7 @@ public partial class Game : MonoBehaviour
 								{
 									shift = 1;
 									game.GameOverTimes[i].text = game.SecondsToBreakdown(game.MatchTime);
-									game.GameOverTimesNames[i].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#00c605>", Menus.PlayerName), "</color>");
+									game.GameOverTimesNames[i].text = "<color=#00c605>" + Menus.PlayerName + "</color>";
 								}
 								else
 								{
@@ -155,7 +155,7 @@ public partial class Game : MonoBehaviour
 							game.GameOverBonusMenu.SetActive(false);
 							if (game.YourPlace < 3)
 							{
-								game.GameOverResult.text = Loc.L(RuntimeServices.op_Addition("Place", (game.YourPlace + 1).ToString())).ToUpper();
+								game.GameOverResult.text = Loc.L("Place" + (game.YourPlace + 1).ToString()).ToUpper();
 							}
 							else
 							{
@@ -191,7 +191,7 @@ public partial class Game : MonoBehaviour
 								{
 									Saver.SetInt("Streak", Saver.GetInt("Streak") + 1);
 								}
-								game.GameOverPayoutTitles[1].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Loc.L("Streak").ToUpper(), ": "), Saver.GetInt("Streak").ToString());
+								game.GameOverPayoutTitles[1].text = Loc.L("Streak").ToUpper() + ": " + Saver.GetInt("Streak").ToString();
 								currencyPieces[1] = (int)Mathf.Ceil(Saver.GetInt("Streak") * Menus.Tune("StreakScalar"));
 								currencyPieces[1] = (int)Mathf.Round(currencyPieces[1] * Menus.Tune("GameOverCurrencyScalar"));
 								careerPieces[1] = (int)Mathf.Ceil(Saver.GetInt("Streak") * Menus.Tune("StreakScalar"));
@@ -212,7 +212,7 @@ public partial class Game : MonoBehaviour
 							if (Saver.GetInt("CrewID") == 0)
 							{
 								game.GameOverMedalInfo.SetActive(true);
-								for (i = 0; i < Extensions.get_length(weeklyPieces); i++)
+								for (i = 0; i < weeklyPieces.Length; i++)
 								{
 									weeklyPieces[i] = 0;
 								}
@@ -220,7 +220,7 @@ public partial class Game : MonoBehaviour
 							game.GameOverCurrencyEarned = 0;
 							game.GameOverCareerEarned = 0;
 							game.GameOverWeeklyEarned = 0;
-							for (i = 0; i < Extensions.get_length(currencyPieces); i++)
+							for (i = 0; i < currencyPieces.Length; i++)
 							{
 								game.GameOverCurrencyEarned = game.GameOverCurrencyEarned + currencyPieces[i];
 								if (currencyPieces[i] == 0)
