@@ -591,18 +591,11 @@ public partial class Game : MonoBehaviour
     }
     public virtual void ChangeLayersRecursively(UnityEngine.Transform trans)
     {
-        System.Collections.IEnumerator enumerator8 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(trans);
-        while (enumerator8.MoveNext())
+        foreach (Transform Child in trans)
         {
-            object Child_ = enumerator8.Current;
-            if (!(Child_ is Transform))
-                Child_ = Boo.Lang.Runtime.RuntimeServices.Coerce(Child_, typeof(Transform));
-            Transform Child = (Transform)Child_;
             // Layer 5 is applied to every descendant but not to trans itself.
             Child.gameObject.layer = 5;
-            UnityScript.Lang.UnityRuntimeServices.Update(enumerator8, Child);
             ChangeLayersRecursively(Child);
-            UnityScript.Lang.UnityRuntimeServices.Update(enumerator8, Child);
         }
     }
     public virtual void ShowPlay()

@@ -1,4 +1,4 @@
-// Stand-in for the UnityScript runtime that the decompiled scripts call: Boo's generators and
+// Stand-in for the UnityScript runtime that the scripts call: Boo's generators and
 // runtime services, and UnityScript's helpers.
 using System;
 using System.Collections;
@@ -51,10 +51,6 @@ namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
 	{
-		public static object Coerce(object value, Type toType)
-		{
-			return toType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, toType);
-		}
 		public static string op_Addition(string lhs, string rhs)
 		{
 			return lhs + rhs;
@@ -85,12 +81,6 @@ namespace UnityScript.Lang
 		public static string[] Split(string s, char separator)
 		{
 			return s.Split(separator);
-		}
-		// UnityScript writes a changed loop value back into a collection of value types. The
-		// children of a Transform are references, so there is nothing to write back.
-		public static void Update(IEnumerator e, object value)
-		{
-			if (e.Current != value) throw new InvalidOperationException("A loop value was replaced during the loop.");
 		}
 	}
 }
